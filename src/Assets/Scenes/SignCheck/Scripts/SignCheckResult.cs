@@ -1,0 +1,7 @@
+namespace Assets.Scenes.SignCheck.Scripts
+{
+    /// <summary>
+    /// Решение системы
+    /// </summary>
+    public enum SignCheckResult { NotComplete, Accept, NotAccept }
+}

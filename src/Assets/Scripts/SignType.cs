@@ -1,0 +1,7 @@
+namespace Assets.Scripts
+{
+    /// <summary>
+    /// Типы признака
+    /// </summary>
+    public enum SignType { NULL, LumenSign, LoupeSign, InclineSign, TouchSign }
+}
