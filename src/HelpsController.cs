@@ -2,7 +2,7 @@ using UnityEngine;
 using Assets.Resources.StringResources;
 using Assets.Scripts;
 using UnityEngine.UI;
-using Assets.Scripts.DataTransferer;
+using static Assets.Scripts.DataTransferer;
 
 /// <summary>
 /// Fills three help slides and the instruction text for a sign type, choosing landscape or portrait
@@ -30,7 +30,7 @@ public class HelpsController : MonoBehaviour
     {
         // With None, the slides and text keep whatever they showed before. A type without a case
         // below behaves the same way.
-        if (signType == SignType.None)
+        if (signType == SignType.NULL)
         {
             return;
         }
@@ -110,7 +110,7 @@ public class HelpsController : MonoBehaviour
                 this.InfoText.GetComponent<Text>().text = StringResourcesHelper.GetResource(StringResources.TouchSignActionHelp);
                 break;
 
-            case SignType.None:
+            case SignType.NULL:
             default:
                 break;
         }

@@ -1,7 +1,7 @@
 using Assets.Resources.StringResources;
 using Assets.Scenes.SignCheckHelp;
 using Assets.Scripts;
-using Assets.Scripts.DataTransferer;
+using static Assets.Scripts.DataTransferer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

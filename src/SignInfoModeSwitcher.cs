@@ -1,7 +1,6 @@
 using System;
-using Assets.Scripts.DataTransferer;
+using static Assets.Scripts.DataTransferer;
 using Assets.Scripts.Db;
-using Assets.Scripts.Db.Queries;
 using UnityEngine;
 using UnityEngine.UI;
 

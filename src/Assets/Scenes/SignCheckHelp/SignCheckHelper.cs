@@ -1,6 +1,6 @@
 using Assets.Resources.StringResources;
 using Assets.Scripts;
-using Assets.Scripts.DataTransferer;
+using static Assets.Scripts.DataTransferer;
 
 namespace Assets.Scenes.SignCheckHelp
 {

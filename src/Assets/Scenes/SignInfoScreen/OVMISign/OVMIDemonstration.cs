@@ -1,4 +1,3 @@
-using Assets.Scenes.SignInfoScreen.SignDemonstration;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scenes.SignInfoScreen.SignDemonstration;
 using Assets.Scripts.Db;
 using UnityEngine;
 using UnityEngine.UI;

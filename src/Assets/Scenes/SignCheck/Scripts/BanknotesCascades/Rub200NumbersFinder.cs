@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FOCV = OpenCVForUnity;
-using F = Assets.Scenes.SignCheck.Scripts.Cascades.FilterColors;
+using F = Assets.Scenes.SignCheck.Scripts.FilterColors;
 namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
 {
     public class Rub200NumbersFinderResult

@@ -5,7 +5,6 @@ using OpenCVForUnity;
 using UnityEngine.UI;
 using Assets.Scenes.SignCheck.Scripts.BanknotesCascades;
 using System.Threading;
-using Utils;
 
 namespace Assets.Scenes.SignCheck.Scripts.Cascades
 {

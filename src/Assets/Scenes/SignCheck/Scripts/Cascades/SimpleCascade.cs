@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using OpenCVForUnity;
-using Assets.Scenes.SignCheck.Scripts.Extensions;
 
 namespace Assets.Scenes.SignCheck.Scripts.Cascades
 {
