@@ -91,10 +91,6 @@ namespace UnityEngine
         internal bool asset;
         private bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;

@@ -44,11 +44,6 @@ namespace UnityEngine
             return new Vector2(v.x, v.y);
         }
 
-        public static implicit operator Vector3(Vector2 v)
-        {
-            return new Vector3(v.x, v.y, 0);
-        }
-
         public override bool Equals(object other)
         {
             return other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
