@@ -41,7 +41,7 @@ public static class AndroidPermissionsManager
                 answer = PermissionAnswer.Deny;
             }
 
-            Console.WriteLine("Android: permission " + name + " " + answer);
+            AndroidDevice.Record("permission " + name + " " + answer);
             switch (answer)
             {
                 case PermissionAnswer.Grant:
