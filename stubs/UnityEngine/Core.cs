@@ -229,6 +229,7 @@ namespace UnityEngine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
+        internal int startFrame;
     }
 
     public class MonoBehaviour : Behaviour
@@ -238,7 +239,7 @@ namespace UnityEngine
         /// <summary>Runs the routine up to its first yield now; the rest runs one step per frame.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var co = new Coroutine { routine = routine, owner = this };
+            var co = new Coroutine { routine = routine, owner = this, startFrame = Time.frameCount };
             if (routine.MoveNext())
             {
                 Host.Coroutines.Add(co);

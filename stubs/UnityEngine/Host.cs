@@ -44,7 +44,7 @@ namespace UnityEngine
             }
             foreach (var co in Coroutines.ToList())
             {
-                if (co.owner.isActiveAndEnabled && !SafeMoveNext(co))
+                if (co.startFrame < Time.frameCount && co.owner.isActiveAndEnabled && !SafeMoveNext(co))
                 {
                     Coroutines.Remove(co);
                 }
