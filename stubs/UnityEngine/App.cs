@@ -42,7 +42,47 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        private static ScreenOrientation _requested = ScreenOrientation.Portrait;
+        private static ScreenOrientation _actual = ScreenOrientation.Portrait;
+
+        /// <summary>
+        /// Reads the orientation the screen has: a fixed one as set, or under AutoRotation the
+        /// Input.deviceOrientation the host gives, when autorotation to it is allowed.
+        /// </summary>
+        public static ScreenOrientation orientation
+        {
+            get
+            {
+                if (_requested == ScreenOrientation.AutoRotation)
+                {
+                    switch (Input.deviceOrientation)
+                    {
+                        case DeviceOrientation.Portrait when autorotateToPortrait:
+                            _actual = ScreenOrientation.Portrait;
+                            break;
+                        case DeviceOrientation.PortraitUpsideDown when autorotateToPortraitUpsideDown:
+                            _actual = ScreenOrientation.PortraitUpsideDown;
+                            break;
+                        case DeviceOrientation.LandscapeLeft when autorotateToLandscapeLeft:
+                            _actual = ScreenOrientation.LandscapeLeft;
+                            break;
+                        case DeviceOrientation.LandscapeRight when autorotateToLandscapeRight:
+                            _actual = ScreenOrientation.LandscapeRight;
+                            break;
+                    }
+                }
+                return _actual;
+            }
+            set
+            {
+                _requested = value;
+                if (value != ScreenOrientation.AutoRotation)
+                {
+                    _actual = value;
+                }
+            }
+        }
+
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
