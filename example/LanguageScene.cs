@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using Assets.Resources;
 using Assets.Resources.StringResources;
 using Assets.Scripts;
+using Assets.Scripts.Db;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -31,7 +33,12 @@ namespace Example
             }
             else
             {
-                Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fresh-" + Guid.NewGuid().ToString("N"));
+                // A fresh install: an empty data folder, so no stored choice.
+                Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "persistent-fresh");
+                if (Directory.Exists(Application.persistentDataPath))
+                {
+                    Directory.Delete(Application.persistentDataPath, true);
+                }
             }
         }
 
@@ -127,6 +134,9 @@ namespace Example
             {
                 Console.WriteLine("Sign type " + type + ": \"" + SignTypeConverters.GetSignTypeDescription(type) + "\"");
             }
+            // The first scene puts the database in place; the signs' names come from it in the language.
+            DbConnection.CopyDbToLocal();
+            Console.WriteLine("Database string 101: " + StringDbHelper.GetString(101L));
             Console.WriteLine("Colour for sign type " + selected + ", nominal " + (nominal ?? "none") + ": "
                               + ColorName(s.Images[0].RawImage.color) + " (image), " + ColorName(s.Texts[1].TextEl.color) + " (text)");
         }
