@@ -326,9 +326,12 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             var world = position;
-            parentTransform?.children.Remove(this);
-            parentTransform = p;
-            p?.children.Add(this);
+            if (!ReferenceEquals(p, parentTransform))
+            {
+                parentTransform?.children.Remove(this);
+                parentTransform = p;
+                p?.children.Add(this);
+            }
             if (worldPositionStays)
             {
                 position = world;
