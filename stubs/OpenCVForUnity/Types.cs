@@ -6,7 +6,7 @@ namespace OpenCVForUnity
 {
     public class Scalar
     {
-        public double[] val;
+        private readonly double[] val;
 
         public Scalar(double v0, double v1, double v2, double v3)
         {
