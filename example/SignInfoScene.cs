@@ -121,7 +121,7 @@ namespace Example
 
         /// <summary>
         /// The scene as it is wired, opened on sign signId of the given side (the signs screen sets
-        /// the banknote and side), after one frame.
+        /// the banknote and side), after the frames of a tap.
         /// </summary>
         public static Objects Build(long signId, string side = "1")
         {
@@ -264,7 +264,8 @@ namespace Example
                 default:
                     if (!tap.StartsWith("tilt:"))
                     {
-                        throw new ArgumentException("unknown tap: " + tap);
+                        Console.WriteLine("Unknown tap: " + tap);
+                        return;
                     }
                     var v = tap.Substring(5).Split(',').Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToArray();
                     Input.acceleration = new Vector3(v[0], v[1], v[2]);
