@@ -52,13 +52,11 @@ namespace Example
             switch (name)
             {
                 case "BanknotesScreen":
-                    // InitPlayerPrefs is internal (Unity builds the scripts into the scene's own assembly).
-                    Type prefs = typeof(InitImage).Assembly.GetType("Assets.Scripts.InitPlayerPrefs");
-                    typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(prefs).Invoke(new GameObject("InitPlayerPrefs"), null);
+                    new GameObject("InitPlayerPrefs").AddComponent<InitPlayerPrefs>();
                     s.Banknote = new GameObject("Banknote200").AddComponent<GoToSignsSceneFromBanknotes>();
                     s.BanknoteImage = s.Banknote.gameObject.AddComponent<InitImage>();
                     s.BanknoteImage.RawImage = s.Banknote.gameObject.AddComponent<RawImage>();
-                    s.BanknoteImage.ImagePath = "Image/Banknotes/200/2017/SignCheck/checkGreen.png";
+                    s.BanknoteImage.ImagePath = "Image/Banknotes/200/2017/front.png";
                     new GameObject("Wave").AddComponent<Animator>().gameObject.AddComponent<WaveShower>();
                     AddMenu(s, Scenes.BanknotesScene);
                     break;
