@@ -29,6 +29,10 @@ public class ScreensTests : IDisposable
 
     public void Dispose()
     {
+        if (Directory.Exists(Application.persistentDataPath))
+        {
+            Directory.Delete(Application.persistentDataPath, true);
+        }
         Application.persistentDataPath = _persistentDataPath;
         AndroidDevice.SdkLevel = 28;
     }
