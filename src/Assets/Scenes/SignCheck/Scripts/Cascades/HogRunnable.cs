@@ -562,6 +562,9 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                         foreach (AveredgeColor averegeColor in hogCascade.AveredgeColors)
                         {
                             RGB rgb = rgbList[index];
+                            if (rgbMod != null) {
+                                rgb = LpyColors.GetScaledRgb(rgbMod, rgb);
+                            }
                             
                             averegeColor.AvColorMutex.WaitOne();
                             RGB rgb1 = averegeColor.AvColor;
@@ -572,10 +575,6 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                                 rgb.R = averegeRgb.R;
                                 rgb.G = averegeRgb.G;
                                 rgb.B = averegeRgb.B;
-                            }
-
-                            if (rgbMod != null) {
-                                rgb = LpyColors.GetScaledRgb(rgbMod, rgb);
                             }
 
                             averegeColor.AvColor = rgb;
