@@ -44,15 +44,17 @@ namespace Example
         /// <summary>
         /// Writes folder/front/*.png (normal view) and folder/angle/*.png (reversed view). With
         /// isHueShift the numbers change hue between the views (a genuine sign), else they keep it;
-        /// tint (RGB gains, or null) lights the reversed view differently.
+        /// tint (RGB gains, or null) lights the reversed view differently; normalNumbers replaces
+        /// NormalNumbers.
         /// </summary>
-        public static void Write(string folder, bool isHueShift, double[] tint = null)
+        public static void Write(string folder, bool isHueShift, double[] tint = null, double[][] normalNumbers = null)
         {
+            normalNumbers = normalNumbers ?? NormalNumbers;
             for (var i = 0; i < 2; i++)
             {
                 var origin = new Cv.Point(528 + 48 * i, 288 - 48 * i);
-                Save(Path.Combine(folder, "front"), i, DrawFrame(false, NormalNumbers, origin, null));
-                Save(Path.Combine(folder, "angle"), i, DrawFrame(true, isHueShift ? ShiftedNumbers : NormalNumbers, origin, tint));
+                Save(Path.Combine(folder, "front"), i, DrawFrame(false, normalNumbers, origin, null));
+                Save(Path.Combine(folder, "angle"), i, DrawFrame(true, isHueShift ? ShiftedNumbers : normalNumbers, origin, tint));
             }
         }
 

@@ -18,12 +18,12 @@ using Cv = OpenCvSharp;
 /// </summary>
 public class SignCheck200Tests
 {
-    private static string RunScreen(bool isHueShift, double[] reverceLight = null)
+    private static string RunScreen(bool isHueShift, double[] reverceLight = null, double[][] normalNumbers = null)
     {
         var folder = Path.Combine(Path.GetTempPath(), "signcheck200-" + Guid.NewGuid().ToString("N"));
         try
         {
-            SignCheck200Frames.Write(folder, isHueShift, reverceLight);
+            SignCheck200Frames.Write(folder, isHueShift, reverceLight, normalNumbers);
             Host.Errors.Clear();
             var view = SignCheckScene.Build("200", 30);
             var result = SignCheckScene.Check(view, folder, new string[0]);
@@ -57,6 +57,15 @@ public class SignCheck200Tests
         Assert.Equal(2, rawShifts.Count(shift => shift > rules.PositiveDiference));
 
         Assert.Equal("NotAccept", RunScreen(false, light));
+    }
+
+    [Fact]
+    public void Screen_CountsNoSightingWhileTheNormalNumbersShareOneSaturation()
+    {
+        // Three hues, each of saturation 204: every pass is a miss, so the check ends as "banknote
+        // not found" after NotFindMaxCount misses, not with a verdict on the colours.
+        var sameSaturation = new[] { new double[] { 100, 30, 20 }, new double[] { 100, 60, 20 }, new double[] { 100, 90, 20 } };
+        Assert.Equal("banknote not found", RunScreen(true, null, sameSaturation));
     }
 
     private static RGB Rgb(double[] rgb)
