@@ -1330,6 +1330,7 @@ namespace Assets.Scenes.SignCheck.Scripts
 
         private void UpdateSignCheckResultToNotComplete()
         {
+            CurrentSignCheckResult = SignCheckResult.NotComplete;
             UpdateSignResultImage(SignCheckResult.NotComplete);
             StopAllDetectors();
         }

@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using System.Linq;
+using Cv = OpenCvSharp;
+
+namespace Example
+{
+    /// <summary>
+    /// Camera frames of the 2000-ruble sign, drawn (no real note is at hand) in the geometry
+    /// Rub2000Scanner reads: a light plate under a dark top band, a dark line running out to the
+    /// right, a dark bar on the left, and a yellowish stripe between band and line whose height
+    /// moves when a genuine note is tilted. The front view is 60x44 sign units, the angled
+    /// (foreshortened) one 68x40.
+    /// </summary>
+    public static class SignCheck2000Frames
+    {
+        public const int FrameWidth = 1280;
+        public const int FrameHeight = 720;
+
+        /// <summary>Frame pixels a sign unit (before a frame's small jitter).</summary>
+        public const double PixelsPerUnit = 4;
+
+        /// <summary>Paper round the sign inside a cascade window, in sign units.</summary>
+        public const int Margin = 4;
+
+        /// <summary>Stripe height as a fraction of the way from the top band to the right line.</summary>
+        public const double FrontStripe = 0.25;
+        public const double MovedStripe = 0.7;
+
+        private static readonly Cv.Scalar Paper = Rgb(222, 214, 190);
+        private static readonly Cv.Scalar Guilloche = Rgb(185, 175, 150);
+        private static readonly Cv.Scalar Plate = Rgb(205, 205, 205);
+        private static readonly Cv.Scalar Band = Rgb(60, 70, 80);
+        private static readonly Cv.Scalar Line = Rgb(60, 60, 60);
+        private static readonly Cv.Scalar LeftBar = Rgb(70, 70, 90);
+        private static readonly Cv.Scalar Stripe = Rgb(210, 185, 80);
+
+        /// <summary>Sign size, band bottom, right line centre and start, stripe span, in sign units.</summary>
+        private sealed class Geometry
+        {
+            public int Width, Height, Top, RightLineY, RightLineX, StripeX0, StripeX1;
+        }
+
+        private static readonly Geometry Front = new Geometry
+            { Width = 60, Height = 44, Top = 7, RightLineY = 29, RightLineX = 44, StripeX0 = 18, StripeX1 = 42 };
+
+        private static readonly Geometry Angle = new Geometry
+            { Width = 68, Height = 40, Top = 9, RightLineY = 26, RightLineX = 50, StripeX0 = 21, StripeX1 = 47 };
+
+        /// <summary>The cascade window (sign plus margin) in sign units.</summary>
+        public static Cv.Size WindowSize(bool isAngle)
+        {
+            var g = isAngle ? Angle : Front;
+            return new Cv.Size(g.Width + 2 * Margin, g.Height + 2 * Margin);
+        }
+
+        /// <summary>
+        /// Writes folder/front/*.png and folder/angle/*.png, count frames each; the stripe moves
+        /// between the views when isStripeMoved (a genuine sign), else it keeps its place.
+        /// </summary>
+        public static void Write(string folder, bool isStripeMoved, int count = 6)
+        {
+            for (var i = 0; i < count; i++)
+            {
+                Save(Path.Combine(folder, "front"), i, DrawFrame(false, FrontStripe, i));
+                Save(Path.Combine(folder, "angle"), i, DrawFrame(true, isStripeMoved ? MovedStripe : FrontStripe, i));
+            }
+        }
+
+        /// <summary>
+        /// A BGR frame: the note's paper with guilloche lines and print, and (withSign) the sign
+        /// near the middle, shifted and sized a little differently for each seed.
+        /// </summary>
+        public static Cv.Mat DrawFrame(bool isAngle, double stripe, int seed, bool withSign = true)
+        {
+            var random = new Random(seed);
+            var frame = new Cv.Mat(FrameHeight, FrameWidth, Cv.MatType.CV_8UC3, Paper);
+            for (var i = 0; i < 40; i++)
+            {
+                var points = Enumerable.Range(0, 65)
+                    .Select(k => new Cv.Point(k * 20, 300 + 300 * Math.Sin(k * 0.11 + i * 0.37) + i * 3)).ToArray();
+                Cv.Cv2.Polylines(frame, new[] { points }, false, Guilloche, 1, Cv.LineTypes.AntiAlias);
+            }
+
+            Cv.Cv2.Rectangle(frame, new Cv.Rect(80, 80, 200, 120), Rgb(120, 140, 110), -1);
+            Cv.Cv2.Circle(frame, new Cv.Point(1050, 500), 90, Rgb(150, 120, 100), 6);
+            if (withSign)
+            {
+                DrawSign(frame, isAngle ? Angle : Front, stripe, 480 + random.Next(-20, 20), 250 + random.Next(-20, 20),
+                    PixelsPerUnit + random.NextDouble() * 0.3);
+            }
+
+            return frame;
+        }
+
+        /// <summary>
+        /// Only the window, one pixel a sign unit (drawn 8 times larger and shrunk), with the sign
+        /// moved by (dx, dy) units: what the cascade files are made from.
+        /// </summary>
+        public static Cv.Mat DrawWindow(bool isAngle, double stripe, double dx, double dy)
+        {
+            const int k = 8;
+            var size = WindowSize(isAngle);
+            using var large = new Cv.Mat(size.Height * k, size.Width * k, Cv.MatType.CV_8UC3, Paper);
+            DrawSign(large, isAngle ? Angle : Front, stripe, (Margin + dx) * k, (Margin + dy) * k, k);
+            var window = new Cv.Mat();
+            Cv.Cv2.Resize(large, window, size, 0, 0, Cv.InterpolationFlags.Area);
+            return window;
+        }
+
+        private static void DrawSign(Cv.Mat mat, Geometry g, double stripe, double x0, double y0, double unit)
+        {
+            Cv.Rect Box(double x, double y, double width, double height) => new Cv.Rect(
+                (int) Math.Round(x0 + x * unit), (int) Math.Round(y0 + y * unit),
+                (int) Math.Round(width * unit), (int) Math.Round(height * unit));
+
+            var stripeY = g.Top + stripe * (g.RightLineY - g.Top);
+            Cv.Cv2.Rectangle(mat, Box(0, 0, g.Width, g.Height), Plate, -1);
+            // The band and the line run out past the plate, so that a window found a little off
+            // still has them where Rub2000Scanner looks.
+            Cv.Cv2.Rectangle(mat, Box(0, -Margin, g.Width, g.Top + Margin), Band, -1);
+            Cv.Cv2.Rectangle(mat, Box(g.RightLineX, g.RightLineY - 2, g.Width - g.RightLineX + Margin, 4), Line, -1);
+            Cv.Cv2.Rectangle(mat, Box(3, 12, 6, g.Height - 20), LeftBar, -1);
+            Cv.Cv2.Rectangle(mat, Box(g.StripeX0, stripeY - 2, g.StripeX1 - g.StripeX0, 4), Stripe, -1);
+        }
+
+        private static Cv.Scalar Rgb(double r, double g, double b)
+        {
+            return new Cv.Scalar(b, g, r);
+        }
+
+        private static void Save(string folder, int index, Cv.Mat frame)
+        {
+            Directory.CreateDirectory(folder);
+            Cv.Cv2.ImWrite(Path.Combine(folder, index + ".png"), frame);
+            frame.Dispose();
+        }
+    }
+}

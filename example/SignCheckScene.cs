@@ -1,0 +1,357 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Assets.Resources.StringResources;
+using Assets.Scenes.SignCheck.Scripts;
+using Assets.Scenes.SignCheck.Scripts.Vuforia;
+using Assets.Scripts;
+using UnityEngine;
+using UnityEngine.UI;
+using Vuforia;
+
+namespace Example
+{
+    /// <summary>
+    /// `signcheck &lt;200|2000&gt; &lt;folder&gt; [tap...]`: the sign check screen (scene
+    /// SignCheckSceneVuforia) on the camera frames in folder/front and folder/angle. Taps, played in
+    /// order: torch-on, torch-off, away (the note leaves the view), back (it comes back), reset
+    /// (played once a result is shown: the check starts again).
+    /// `signcheck frames &lt;200|2000&gt; &lt;folder&gt; &lt;accept|notaccept&gt;` writes such frames.
+    /// </summary>
+    public static class SignCheckScene
+    {
+        /// <summary>The objects of the built screen that the host moves and reads.</summary>
+        public sealed class View
+        {
+            public string Nominal;
+            public SignCheck SignCheck;
+            public TrackableBehaviour Target;
+            public TrackableBehaviour BackTarget;
+        }
+
+        /// <summary>
+        /// The poses of positions 1 and 2 for each nominal: position 1's position and rotation,
+        /// then position 2's. The image target is put in them and the position checkers expect them.
+        /// </summary>
+        public static readonly Dictionary<string, Vector3[]> Poses = new Dictionary<string, Vector3[]>
+        {
+            ["2000"] = new[] { new Vector3(0, 0, 300), new Vector3(0, 0, 0), new Vector3(0, 0, 300), new Vector3(35, 0, 0) },
+            ["200"] = new[] { new Vector3(0, 0, 300), new Vector3(0, 0, 0), new Vector3(0, 0, 300), new Vector3(0, 0, 180) }
+        };
+
+        /// <summary>
+        /// The scene: SignCheck with VuforiaToMat on the camera object, the camera controller, the
+        /// note's image targets with OnFindTarget, two position checkers and the
+        /// BanknotePositionChecker holding them, and the UI objects SignCheck is wired to.
+        /// </summary>
+        public static View Build(string nominal, int waitTimeBeforeStop)
+        {
+            Host.Clear();
+            DataTransferer.TransferObject.Nominal = nominal;
+            DataTransferer.TransferObject.Modification = "2017";
+
+            var view = new View { Nominal = nominal };
+            var front = Target("ImageTarget" + nominal);
+            var back = Target("ImageTarget" + nominal + "Back");
+            view.Target = front.TrackableBehaviour;
+            view.BackTarget = back.TrackableBehaviour;
+            var positionChecker = new GameObject("BanknotePositionChecker").AddComponent<BanknotePositionChecker>();
+            positionChecker.Banknotes.Add(new BanknoteTargets
+            {
+                Nominal = nominal,
+                FrontTarget = front,
+                BackTarget = back,
+                Position1Checker = PoseChecker("Position1Checker", front.gameObject, Poses[nominal][0], Poses[nominal][1]),
+                Position2Checker = PoseChecker("Position2Checker", front.gameObject, Poses[nominal][2], Poses[nominal][3])
+            });
+
+            var camera = new GameObject("ARCamera");
+            var signCheck = camera.AddComponent<SignCheck>();
+            camera.AddComponent<VuforiaToMat>();
+            view.SignCheck = signCheck;
+            new GameObject("VuforiaCameraController").AddComponent<VuforiaCameraController>().SignCheckScript = signCheck;
+
+            signCheck.BanknotePositionChecker = positionChecker;
+            signCheck.WaitTimeBeforeStop = waitTimeBeforeStop;
+            signCheck.BanknoteBorderImage = new GameObject("BanknoteBorderImage").AddComponent<RawImage>();
+            signCheck.CheckResultImage = new GameObject("CheckResultImage").AddComponent<RawImage>();
+            signCheck.CheckResultImage.color = new Color(255, 255, 255, 0);
+            signCheck.DebugText = new GameObject("DebugText").AddComponent<Text>();
+            signCheck.FindBanknoteText = new GameObject("FindBanknoteText");
+            signCheck.BanknoteNameText = new GameObject("BanknoteNameText");
+            signCheck.BanknoteNameText.AddComponent<Text>();
+            signCheck.RotateBanknote = new GameObject("RotateBanknote");
+            signCheck.BnkGreenAngleWarningRawImage = new GameObject("BnkGreenAngleWarningRawImage");
+            signCheck.FilterButton = new GameObject("FilterButton");
+            Child(signCheck.FilterButton, "Text").AddComponent<Text>();
+            signCheck.LightOnButton = new GameObject("LightOnButton");
+            signCheck.LightOffButton = new GameObject("LightOffButton");
+            signCheck.DebugColorsRawImages = new GameObject("DebugColorsRawImages");
+            signCheck.NormalColorRawImage = ColorImages(signCheck.DebugColorsRawImages, "NormalColorRawImage");
+            signCheck.ReverceColorRawImage = ColorImages(signCheck.DebugColorsRawImages, "ReverceColorRawImage");
+            return view;
+        }
+
+        public static void Run(string[] args)
+        {
+            if (args.Length >= 4 && args[0] == "frames")
+            {
+                WriteFrames(args[1], args[2], args[3] == "accept");
+                Console.WriteLine("Frames written to " + Path.Combine(args[2], "front") + " and " + Path.Combine(args[2], "angle"));
+                return;
+            }
+
+            if (args.Length < 2 || !Poses.ContainsKey(args[0]))
+            {
+                Console.WriteLine("usage: signcheck <200|2000> <folder> [torch-on|torch-off|away|back|reset ...]"
+                                  + " | signcheck frames <200|2000> <folder> <accept|notaccept>");
+                return;
+            }
+
+            // The scene's wait before "banknote not found" is short, so the away run ends soon.
+            var view = Build(args[0], 3);
+            Check(view, args[1], args.Skip(2));
+            Host.Clear();
+        }
+
+        public static void WriteFrames(string nominal, string folder, bool isGenuine)
+        {
+            if (nominal == "200")
+            {
+                SignCheck200Frames.Write(folder, isGenuine);
+            }
+            else
+            {
+                SignCheck2000Frames.Write(folder, isGenuine);
+            }
+        }
+
+        /// <summary>
+        /// Plays the host: holds the note in view in position 1's pose on folder/front's frames,
+        /// tilts it into position 2's pose on folder/angle's frames when the screen asks for the
+        /// second position, plays the taps, and prints what the screen shows. Frames run in real
+        /// time (the detectors work on their own threads). Returns the last result: "Accept",
+        /// "NotAccept", "banknote not found", or "no result" after a minute.
+        /// </summary>
+        public static string Check(View view, string folder, IEnumerable<string> tapArgs)
+        {
+            var taps = new Queue<string>(tapArgs);
+            var signCheck = view.SignCheck;
+            HoldInPose(view, folder, 0);
+            VuforiaARController.Instance.StartVuforia();
+            Host.Frame();
+            Console.WriteLine("Screen: " + signCheck.BanknoteNameText.GetComponent<Text>().text + ", note held in view in position 1's pose");
+            view.Target.SetStatus(TrackableBehaviour.Status.TRACKED);
+            PlayTaps(view, folder, taps, false);
+
+            var result = "no result";
+            string lastScreen = null;
+            BanknotePosition lastPosition = signCheck.CurrentBanknotePosition;
+            var isShown = false;
+            var tiltFrame = -1;
+            var end = DateTime.Now.AddMinutes(1);
+            for (var frame = 0; DateTime.Now < end; frame++)
+            {
+                Host.Frame();
+                Thread.Sleep(30);
+                var position = signCheck.CurrentBanknotePosition;
+                if (position != lastPosition)
+                {
+                    Console.WriteLine("Position: " + PositionName(position));
+                    lastPosition = position;
+                    // The user takes a moment (10 frames) to tilt the note as asked.
+                    tiltFrame = position != null && position == BanknotePositions.AngleBanknote ? frame + 10 : -1;
+                }
+
+                if (frame == tiltFrame)
+                {
+                    Console.WriteLine("Host: the note is tilted into position 2's pose; camera serves angle/");
+                    HoldInPose(view, folder, 1);
+                }
+
+                var screen = DescribeScreen(signCheck);
+                if (screen != lastScreen)
+                {
+                    Console.WriteLine("Screen: " + screen);
+                    lastScreen = screen;
+                }
+
+                var shown = signCheck.CheckResultImage.color.a > 0;
+                if (shown && !isShown)
+                {
+                    result = signCheck.CurrentSignCheckResult == SignCheckResult.Accept ? "Accept"
+                        : signCheck.CurrentSignCheckResult == SignCheckResult.NotAccept ? "NotAccept" : "banknote not found";
+                    Console.WriteLine("Result: " + result + " (" + ChangesLog(signCheck) + ")");
+                }
+
+                isShown = shown;
+                if (shown && taps.Count == 0)
+                {
+                    break;
+                }
+
+                if (shown)
+                {
+                    PlayTaps(view, folder, taps, true);
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>Plays taps up to the next reset; that one only when it is due (a result is shown).</summary>
+        private static void PlayTaps(View view, string folder, Queue<string> taps, bool isResetDue)
+        {
+            while (taps.Count > 0 && (taps.Peek() != "reset" || isResetDue))
+            {
+                var tap = taps.Dequeue();
+                Console.WriteLine("Tap: " + tap);
+                switch (tap)
+                {
+                    case "torch-on":
+                        view.SignCheck.OnLightOnButtonClick();
+                        break;
+                    case "torch-off":
+                        view.SignCheck.OnLightOffButtonClick();
+                        break;
+                    case "away":
+                        view.Target.SetStatus(TrackableBehaviour.Status.NO_POSE);
+                        break;
+                    case "back":
+                        view.Target.SetStatus(TrackableBehaviour.Status.TRACKED);
+                        break;
+                    case "reset":
+                        HoldInPose(view, folder, 0);
+                        view.SignCheck.OnResetClick();
+                        isResetDue = false;
+                        break;
+                    default:
+                        Console.WriteLine("Unknown tap: " + tap);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>Puts the image target in position 1's (index 0) or 2's pose, and the camera on that view's frames.</summary>
+        public static void HoldInPose(View view, string folder, int index)
+        {
+            var pose = Poses[view.Nominal];
+            view.Target.transform.position = pose[2 * index];
+            view.Target.transform.eulerAngles = pose[2 * index + 1];
+            CameraDevice.Instance.FrameFolder = Path.Combine(folder, index == 0 ? "front" : "angle");
+        }
+
+        private static string PositionName(BanknotePosition position)
+        {
+            if (position == null)
+            {
+                return "none (the check has ended)";
+            }
+
+            var name = position == BanknotePositions.FrontBanknote ? "1 (front)" : "2 (angle)";
+            return name + ", border " + position.BorderImagePath;
+        }
+
+        /// <summary>The active objects and the images shown.</summary>
+        private static string DescribeScreen(SignCheck signCheck)
+        {
+            var parts = new List<string>();
+            if (signCheck.FindBanknoteText.activeSelf)
+            {
+                parts.Add("\"find the banknote\"");
+            }
+
+            if (signCheck.RotateBanknote.activeSelf)
+            {
+                parts.Add("\"turn the banknote over\"");
+            }
+
+            if (signCheck.BanknoteBorderImage.gameObject.activeSelf && signCheck.BanknoteBorderImage.color.a > 0)
+            {
+                parts.Add("border");
+            }
+
+            if (signCheck.BnkGreenAngleWarningRawImage.activeSelf)
+            {
+                parts.Add("pose warning (hold the note as the border shows)");
+            }
+
+            if (signCheck.CheckResultImage.color.a > 0)
+            {
+                parts.Add("result image " + ImageFile(signCheck.CheckResultImage.texture,
+                    StringResources.SignAcceptedImagePath, StringResources.SignNotAcceptedImagePath));
+            }
+
+            parts.Add(signCheck.LightOffButton.activeSelf ? "torch-off button" : signCheck.LightOnButton.activeSelf ? "torch-on button" : "no torch button");
+            return string.Join(", ", parts);
+        }
+
+        /// <summary>The file among the resources' images whose bytes the texture was loaded from.</summary>
+        private static string ImageFile(Texture texture, params StringResources[] resources)
+        {
+            var bytes = (texture as Texture2D)?.LoadedBytes;
+            foreach (var resource in resources)
+            {
+                var path = StringResourcesHelper.GetResource(resource);
+                if (bytes != null && bytes.SequenceEqual(AssetPath.GetFileBytes(path)))
+                {
+                    return Path.GetFileName(path);
+                }
+            }
+
+            return "?";
+        }
+
+        private static string ChangesLog(SignCheck signCheck)
+        {
+            if (signCheck.ExtremumChangesCascade != null)
+            {
+                return "stripe " + signCheck.ExtremumChangesCascade.GetTextLog();
+            }
+
+            return signCheck.AveredgeColorChangesCascade != null ? signCheck.AveredgeColorChangesCascade.GetTextLog() : string.Empty;
+        }
+
+        private static OnFindTarget Target(string name)
+        {
+            var go = new GameObject(name);
+            var onFind = go.AddComponent<OnFindTarget>();
+            onFind.TrackableBehaviour = go.AddComponent<TrackableBehaviour>();
+            return onFind;
+        }
+
+        private static ImageTargetPositionChecker PoseChecker(string name, GameObject target, Vector3 position, Vector3 rotation)
+        {
+            var checker = new GameObject(name).AddComponent<ImageTargetPositionChecker>();
+            checker.Name = name;
+            checker.Target = target;
+            checker.PosX = position.x;
+            checker.PosY = position.y;
+            checker.PosZ = position.z;
+            checker.RotX = rotation.x;
+            checker.RotY = rotation.y;
+            checker.RotZ = rotation.z;
+            return checker;
+        }
+
+        private static GameObject ColorImages(GameObject parent, string name)
+        {
+            var images = Child(parent, name);
+            foreach (var child in new[] { "Num0_2", "Num0_1", "Num2", "BgColor" })
+            {
+                Child(images, child).AddComponent<RawImage>();
+            }
+
+            return images;
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}
