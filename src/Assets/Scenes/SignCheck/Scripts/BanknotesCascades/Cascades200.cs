@@ -13,16 +13,19 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
         /// </summary>
         public static BanknoteCascades Get200HogCascades()
         {
-            var normalCascade = Get200HogCascade("200 normal", "HogCascades/200/normal.txt", new Size(108, 84), new Size(12, 12), false);
+            var normalCascade = Get200HogCascade("200 normal", "HogCascades/200/normal.txt", new Size(108, 84),
+                new Size(12, 12), false);
             normalCascade.BanknotePosition = BanknotePositions.FrontBanknote;
 
-            var reverceCascade = Get200HogCascade("200 reverce", "HogCascades/200/reverce.txt", new Size(104, 88), new Size(8, 8), true);
+            var reverceCascade = Get200HogCascade("200 reverce", "HogCascades/200/reverce.txt", new Size(104, 88),
+                new Size(8, 8), true);
             reverceCascade.BanknotePosition = BanknotePositions.AngleBanknote;
 
             return new BanknoteCascades
             {
                 IsFlashLedActivate = false,
                 HogCascades = new List<HogCascade> { normalCascade, reverceCascade },
+                // Hue shifts in OpenCV's 8-bit hue (0..179), saturations and their spreads in 0..255.
                 AveredgeColorChangesCascade = new AveredgeColorChangesCascade
                 {
                     NormalCascade = normalCascade,
