@@ -8,8 +8,9 @@ namespace Example
     /// <summary>
     /// Camera frames of the 200-ruble sign, drawn (no real note is at hand): a bluish shape on the
     /// yellowish note holding three coloured numbers, in the normal and in the reversed view, in
-    /// the proportions Rub200NumbersFinder expects. The numbers share the shape's red channel, so
-    /// only the shape's outline changes red. A reversed view turns the numbers' order over.
+    /// the proportions Rub200NumbersFinder expects. The shape is the bright part of its LAB_B filter;
+    /// the numbers share the shape's red channel, so only the shape's outline changes red. A
+    /// reversed view turns the numbers' order over.
     /// </summary>
     public static class SignCheck200Frames
     {
@@ -24,10 +25,12 @@ namespace Example
         public static readonly double[] Shape = { 100, 170, 215 };
 
         /// <summary>Number colours (RGB) top to bottom in the normal view; their saturations differ.</summary>
-        public static readonly double[][] NormalNumbers = { new double[] { 100, 30, 20 }, new double[] { 100, 80, 25 }, new double[] { 100, 90, 80 } };
+        public static readonly double[][] NormalNumbers =
+            { new double[] { 100, 30, 20 }, new double[] { 100, 80, 25 }, new double[] { 100, 90, 80 } };
 
         /// <summary>The same numbers seen in the reversed view of a genuine sign: every hue has moved.</summary>
-        public static readonly double[][] ShiftedNumbers = { new double[] { 100, 20, 70 }, new double[] { 100, 130, 25 }, new double[] { 100, 90, 110 } };
+        public static readonly double[][] ShiftedNumbers =
+            { new double[] { 100, 20, 70 }, new double[] { 100, 130, 25 }, new double[] { 100, 90, 110 } };
 
         // Sign outlines and number boxes (centre x, centre y, half width, half height) in sign units.
         private static readonly double[,] NormalOutline = { { 36, 14 }, { 98, 14 }, { 100, 72 }, { 32, 72 } };
@@ -50,6 +53,7 @@ namespace Example
         public static void Write(string folder, bool isHueShift, double[] tint = null, double[][] normalNumbers = null)
         {
             normalNumbers = normalNumbers ?? NormalNumbers;
+            // Two frames, the window on the cascades' search grid (a multiple of 48 px) in each.
             for (var i = 0; i < 2; i++)
             {
                 var origin = new Cv.Point(528 + 48 * i, 288 - 48 * i);
