@@ -94,17 +94,18 @@ namespace Example
         }
 
         /// <summary>
-        /// Only the window, one pixel a sign unit (drawn 8 times larger and shrunk), with the sign
-        /// moved by (dx, dy) units: what the cascade files are made from.
+        /// Only the window (BGR), pixelsPerUnit pixels a sign unit (drawn 8 times larger and
+        /// shrunk), with the sign moved by (dx, dy) units: at one pixel a unit, what the cascade
+        /// files are made from.
         /// </summary>
-        public static Cv.Mat DrawWindow(bool isAngle, double stripe, double dx, double dy)
+        public static Cv.Mat DrawWindow(bool isAngle, double stripe, double dx, double dy, int pixelsPerUnit = 1)
         {
-            const int k = 8;
+            var k = 8 * pixelsPerUnit;
             var size = WindowSize(isAngle);
             using var large = new Cv.Mat(size.Height * k, size.Width * k, Cv.MatType.CV_8UC3, Paper);
             DrawSign(large, isAngle ? Angle : Front, stripe, (Margin + dx) * k, (Margin + dy) * k, k);
             var window = new Cv.Mat();
-            Cv.Cv2.Resize(large, window, size, 0, 0, Cv.InterpolationFlags.Area);
+            Cv.Cv2.Resize(large, window, new Cv.Size(size.Width * pixelsPerUnit, size.Height * pixelsPerUnit), 0, 0, Cv.InterpolationFlags.Area);
             return window;
         }
 
