@@ -112,8 +112,15 @@ namespace Example
 
             // The scene's wait before "banknote not found" is short, so the away run ends soon.
             var view = Build(args[0], 3);
-            Check(view, args[1], args.Skip(2));
-            Host.Clear();
+            try
+            {
+                Check(view, args[1], args.Skip(2));
+            }
+            finally
+            {
+                // Ends the detector threads (SignCheck.OnDestroy stops them), so the program can exit.
+                Host.Clear();
+            }
         }
 
         public static void WriteFrames(string nominal, string folder, bool isGenuine)
@@ -142,13 +149,14 @@ namespace Example
             HoldInPose(view, folder, 0);
             VuforiaARController.Instance.StartVuforia();
             Host.Frame();
-            Console.WriteLine("Screen: " + signCheck.BanknoteNameText.GetComponent<Text>().text + ", note held in view in position 1's pose");
+            Console.WriteLine("Screen: banknote name \"" + signCheck.BanknoteNameText.GetComponent<Text>().text + "\"");
+            Console.WriteLine("Host: the note is held in view in position 1's pose; camera serves front/");
             view.Target.SetStatus(TrackableBehaviour.Status.TRACKED);
             PlayTaps(view, folder, taps, false);
 
             var result = "no result";
             string lastScreen = null;
-            BanknotePosition lastPosition = signCheck.CurrentBanknotePosition;
+            BanknotePosition lastPosition = null;
             var isShown = false;
             var tiltFrame = -1;
             var end = DateTime.Now.AddMinutes(1);
