@@ -13,7 +13,8 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
         /// <summary>
         /// New cascades for the positions in BanknotePositions, which must be set first. The
         /// windows are the sign in Rub2000Scanner's units (60x44 front, 68x40 angled) with 4 units
-        /// of paper round it; InsideRect is the sign itself.
+        /// of paper round it; InsideRect is the sign itself. The cascade files are HOG templates of
+        /// a drawn sign (tools/HogTemplate2000), not detectors trained on the real note.
         /// </summary>
         public static BanknoteCascades Get2000HogCascades()
         {
