@@ -3,8 +3,8 @@
 // bias. No cascade trained on the real note can be had: each file is a HOG template of the drawn sign
 // (example/SignCheck200Frames.cs) as HogRunnable sees a frame (field 1 px short of the right and bottom
 // edges, scaled by the cascade's Scale, gray), with the cascade's own HOG parameters. The weights are
-// the template's descriptor less its mean, scaled so that the template scores 2 against the
-// cascade's Hit of 1. It finds the drawn sign, not a real note.
+// the template's descriptor less its mean, scaled so that the template scores 2 and a blank window -2,
+// the cascade's Hit of 0 halfway. It finds the drawn sign, not a real note.
 // Run from the repository root: dotnet run --project tools/HogTemplate200
 using System;
 using System.Globalization;
@@ -32,7 +32,7 @@ foreach (var cascade in Cascades200.Get200HogCascades().HogCascades)
     var descriptor = hog.Compute(gray, ToCv(cascade.CellSize), new Size(0, 0), new[] { location });
     var mean = descriptor.Average(v => (double) v);
     var norm2 = descriptor.Sum(v => (v - mean) * (v - mean));
-    var weights = descriptor.Select(v => (v - mean) * 2 * (cascade.Hit + 1) / norm2).Append(-(cascade.Hit + 1));
+    var weights = descriptor.Select(v => (v - mean) * 4 / norm2).Append(-2.0);
 
     var path = Path.Combine("src", "Assets", "StreamingAssets", cascade.CascadePath);
     Directory.CreateDirectory(Path.GetDirectoryName(path));

@@ -52,6 +52,6 @@ foreach (var isAngle in new[] { false, true })
 
     var path = Path.Combine("src", "Assets", "StreamingAssets", "HogCascades", "2000", isAngle ? "angle.txt" : "front.txt");
     Directory.CreateDirectory(Path.GetDirectoryName(path));
-    File.WriteAllText(path, string.Join(" ", weights.Select(w => ((float) w).ToString("R", CultureInfo.InvariantCulture))));
+    File.WriteAllText(path, string.Join(" ", weights.Select(w => w.ToString("G5", CultureInfo.InvariantCulture))));
     Console.WriteLine($"{path}: {sum.Length} + 1 weights, template {self:F1}, background {background:F1}, bias {bias:F1}");
 }

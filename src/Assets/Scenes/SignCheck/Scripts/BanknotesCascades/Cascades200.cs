@@ -41,8 +41,9 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
 
         /// <summary>
         /// The frame is searched at half size, so the sign must be at least twice the window. One
-        /// cell a block, the cell dividing the window, keeps the descriptor small. Grouping is off:
-        /// HogRunnable keeps the best hit, which a template detector places best.
+        /// cell a block, the cell dividing the window, keeps the descriptor small. The blur keeps a
+        /// camera's noise from making gradients of its own. Grouping is off: HogRunnable keeps the
+        /// best hit, which a template detector places best.
         /// </summary>
         private static HogCascade Get200HogCascade(string name, string cascadePath, Size winSize, Size cellSize,
             bool isReverse)
@@ -57,6 +58,8 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
                 BlockStride = cellSize,
                 CellSize = cellSize,
                 Scale = 0.5,
+                BlurSize = new Size(5, 5),
+                Hit = 0,
                 FinalThreshold = 0,
                 IsComputeAveredgeColor = true,
                 IsReverseCascade = isReverse,

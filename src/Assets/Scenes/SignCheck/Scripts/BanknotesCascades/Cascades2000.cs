@@ -40,11 +40,12 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
 
             foreach (var cascade in new[] { front, angle })
             {
-                // The search runs on the frame shrunk to 0.35, at the scale steps the cascade
-                // files were made for.
+                // The search runs on the frame blurred against camera noise and shrunk to 0.35,
+                // at the scale steps the cascade files were made for.
                 cascade.Scale = 0.35;
                 cascade.HogScale = 1.07;
                 cascade.Hit = 0;
+                cascade.BlurSize = new Size(5, 5);
             }
 
             return new BanknoteCascades
