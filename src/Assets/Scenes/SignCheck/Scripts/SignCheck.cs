@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -387,7 +388,7 @@ namespace Assets.Scenes.SignCheck.Scripts
             var cascadeSplit = cascadeText.Split(' ');
             foreach (var cascadeW in cascadeSplit)
             {
-                var conv = Convert.ToDouble(cascadeW);
+                var conv = Convert.ToDouble(cascadeW, CultureInfo.InvariantCulture);
                 hogSvmDetectors.Add((float) conv);
             }
 
