@@ -14,9 +14,6 @@ namespace Example
     /// </summary>
     public static class SignCheck2000Frames
     {
-        public const int FrameWidth = 1280;
-        public const int FrameHeight = 720;
-
         /// <summary>Frame pixels a sign unit (before a frame's small jitter).</summary>
         public const double PixelsPerUnit = 4;
 
@@ -62,19 +59,19 @@ namespace Example
         {
             for (var i = 0; i < count; i++)
             {
-                Save(Path.Combine(folder, "front"), i, DrawFrame(false, FrontStripe, i));
-                Save(Path.Combine(folder, "angle"), i, DrawFrame(true, isStripeMoved ? MovedStripe : FrontStripe, i));
+                CameraFrames.Save(Path.Combine(folder, "front"), i, DrawFrame(false, FrontStripe, i));
+                CameraFrames.Save(Path.Combine(folder, "angle"), i, DrawFrame(true, isStripeMoved ? MovedStripe : FrontStripe, i));
             }
         }
 
         /// <summary>
-        /// A BGR frame: the note's paper with guilloche lines and print, and (withSign) the sign
-        /// near the middle, shifted and sized a little differently for each seed.
+        /// A BGR frame: the note's paper with guilloche lines and print, and the sign near the
+        /// middle, shifted and sized a little differently for each seed.
         /// </summary>
-        public static Cv.Mat DrawFrame(bool isAngle, double stripe, int seed, bool withSign = true)
+        public static Cv.Mat DrawFrame(bool isAngle, double stripe, int seed)
         {
             var random = new Random(seed);
-            var frame = new Cv.Mat(FrameHeight, FrameWidth, Cv.MatType.CV_8UC3, Paper);
+            var frame = new Cv.Mat(CameraFrames.Height, CameraFrames.Width, Cv.MatType.CV_8UC3, Paper);
             for (var i = 0; i < 40; i++)
             {
                 var points = Enumerable.Range(0, 65)
@@ -84,26 +81,22 @@ namespace Example
 
             Cv.Cv2.Rectangle(frame, new Cv.Rect(80, 80, 200, 120), Rgb(120, 140, 110), -1);
             Cv.Cv2.Circle(frame, new Cv.Point(1050, 500), 90, Rgb(150, 120, 100), 6);
-            if (withSign)
-            {
-                DrawSign(frame, isAngle ? Angle : Front, stripe, 480 + random.Next(-20, 20), 250 + random.Next(-20, 20),
-                    PixelsPerUnit + random.NextDouble() * 0.3);
-            }
+            DrawSign(frame, isAngle ? Angle : Front, stripe, 480 + random.Next(-20, 20), 250 + random.Next(-20, 20),
+                PixelsPerUnit + random.NextDouble() * 0.3);
 
             return frame;
         }
 
         /// <summary>
         /// Only the window (BGR), pixelsPerUnit pixels a sign unit (drawn 8 times larger and
-        /// shrunk), with the sign moved by (dx, dy) units: at one pixel a unit, what the cascade
-        /// files are made from.
+        /// shrunk).
         /// </summary>
-        public static Cv.Mat DrawWindow(bool isAngle, double stripe, double dx, double dy, int pixelsPerUnit = 1)
+        public static Cv.Mat DrawWindow(bool isAngle, double stripe, int pixelsPerUnit)
         {
             var k = 8 * pixelsPerUnit;
             var size = WindowSize(isAngle);
             using var large = new Cv.Mat(size.Height * k, size.Width * k, Cv.MatType.CV_8UC3, Paper);
-            DrawSign(large, isAngle ? Angle : Front, stripe, (Margin + dx) * k, (Margin + dy) * k, k);
+            DrawSign(large, isAngle ? Angle : Front, stripe, Margin * k, Margin * k, k);
             var window = new Cv.Mat();
             Cv.Cv2.Resize(large, window, new Cv.Size(size.Width * pixelsPerUnit, size.Height * pixelsPerUnit), 0, 0, Cv.InterpolationFlags.Area);
             return window;
@@ -128,13 +121,6 @@ namespace Example
         private static Cv.Scalar Rgb(double r, double g, double b)
         {
             return new Cv.Scalar(b, g, r);
-        }
-
-        private static void Save(string folder, int index, Cv.Mat frame)
-        {
-            Directory.CreateDirectory(folder);
-            Cv.Cv2.ImWrite(Path.Combine(folder, index + ".png"), frame);
-            frame.Dispose();
         }
     }
 }

@@ -14,9 +14,6 @@ namespace Example
     /// </summary>
     public static class SignCheck200Frames
     {
-        public const int FrameWidth = 1280;
-        public const int FrameHeight = 720;
-
         /// <summary>Frame pixels per sign unit: the cascades search at half size, so 2 puts the sign
         /// on the first search scale.</summary>
         public const int PixelsPerUnit = 2;
@@ -57,8 +54,8 @@ namespace Example
             for (var i = 0; i < 2; i++)
             {
                 var origin = new Cv.Point(528 + 48 * i, 288 - 48 * i);
-                Save(Path.Combine(folder, "front"), i, DrawFrame(false, normalNumbers, origin, null));
-                Save(Path.Combine(folder, "angle"), i, DrawFrame(true, isHueShift ? ShiftedNumbers : normalNumbers, origin, tint));
+                CameraFrames.Save(Path.Combine(folder, "front"), i, DrawFrame(false, normalNumbers, origin, null));
+                CameraFrames.Save(Path.Combine(folder, "angle"), i, DrawFrame(true, isHueShift ? ShiftedNumbers : normalNumbers, origin, tint));
             }
         }
 
@@ -83,7 +80,7 @@ namespace Example
         /// <summary>A BGR camera frame with the sign's window at origin (frame pixels).</summary>
         public static Cv.Mat DrawFrame(bool isReverce, double[][] numbers, Cv.Point origin, double[] tint)
         {
-            var frame = new Cv.Mat(FrameHeight, FrameWidth, Cv.MatType.CV_8UC3, Bgr(Paper));
+            var frame = new Cv.Mat(CameraFrames.Height, CameraFrames.Width, Cv.MatType.CV_8UC3, Bgr(Paper));
             Draw(frame, isReverce, numbers, origin, PixelsPerUnit);
             if (tint != null)
             {
@@ -125,13 +122,6 @@ namespace Example
         private static Cv.Scalar Bgr(double[] rgb)
         {
             return new Cv.Scalar(rgb[2], rgb[1], rgb[0]);
-        }
-
-        private static void Save(string folder, int index, Cv.Mat frame)
-        {
-            Directory.CreateDirectory(folder);
-            Cv.Cv2.ImWrite(Path.Combine(folder, index + ".png"), frame);
-            frame.Dispose();
         }
     }
 }

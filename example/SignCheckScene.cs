@@ -7,6 +7,7 @@ using Assets.Resources.StringResources;
 using Assets.Scenes.SignCheck.Scripts;
 using Assets.Scenes.SignCheck.Scripts.Vuforia;
 using Assets.Scripts;
+using OpenCVForUnityExample;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
@@ -14,10 +15,11 @@ using Vuforia;
 namespace Example
 {
     /// <summary>
-    /// `signcheck &lt;200|2000&gt; &lt;folder&gt; [tap...]`: the sign check screen (scene
-    /// SignCheckSceneVuforia) on the camera frames in folder/front and folder/angle. Taps, played in
-    /// order: torch-on, torch-off, away (the note leaves the view), back (it comes back), reset
-    /// (played once a result is shown: the check starts again).
+    /// `signcheck &lt;200|2000&gt; &lt;folder&gt; [webcam] [tap...]`: the sign check screen (scene
+    /// SignCheckSceneVuforia, or with webcam its plain-camera variant) on the camera frames in
+    /// folder/front and folder/angle. Taps, played in order: torch-on, torch-off, away (the note leaves
+    /// the view), back (it comes back), filter, filter-back (the debug filter buttons), reset (played
+    /// once a result is shown: the check starts again).
     /// `signcheck frames &lt;200|2000&gt; &lt;folder&gt; &lt;accept|notaccept&gt;` writes such frames.
     /// </summary>
     public static class SignCheckScene
@@ -28,7 +30,7 @@ namespace Example
             public string Nominal;
             public SignCheck SignCheck;
             public TrackableBehaviour Target;
-            public TrackableBehaviour BackTarget;
+            public bool IsWebcam;
         }
 
         /// <summary>
@@ -42,21 +44,22 @@ namespace Example
         };
 
         /// <summary>
-        /// The scene: SignCheck with VuforiaToMat on the camera object, the camera controller, the
-        /// note's image targets with OnFindTarget, two position checkers and the
-        /// BanknotePositionChecker holding them, and the UI objects SignCheck is wired to.
+        /// The scene: the note's image targets with OnFindTarget, two position checkers and the
+        /// BanknotePositionChecker holding them, and SignCheck with the UI objects it is wired to:
+        /// SignCheck with VuforiaToMat on the camera object and the camera controller, or
+        /// (isWebcam) SignCheck, the WebCamTextureToMatHelper with its events and the renderer on
+        /// the OpenCV plane, the main camera, and debugging on (the filter button shown).
         /// </summary>
-        public static View Build(string nominal, int waitTimeBeforeStop)
+        public static View Build(string nominal, int waitTimeBeforeStop, bool isWebcam = false)
         {
             Host.Clear();
             DataTransferer.TransferObject.Nominal = nominal;
             DataTransferer.TransferObject.Modification = "2017";
 
-            var view = new View { Nominal = nominal };
+            var view = new View { Nominal = nominal, IsWebcam = isWebcam };
             var front = Target("ImageTarget" + nominal);
             var back = Target("ImageTarget" + nominal + "Back");
             view.Target = front.TrackableBehaviour;
-            view.BackTarget = back.TrackableBehaviour;
             var positionChecker = new GameObject("BanknotePositionChecker").AddComponent<BanknotePositionChecker>();
             positionChecker.Banknotes.Add(new BanknoteTargets
             {
@@ -67,27 +70,46 @@ namespace Example
                 Position2Checker = PoseChecker("Position2Checker", front.gameObject, Poses[nominal][2], Poses[nominal][3])
             });
 
-            var camera = new GameObject("ARCamera");
-            var signCheck = camera.AddComponent<SignCheck>();
-            camera.AddComponent<VuforiaToMat>();
-            view.SignCheck = signCheck;
-            new GameObject("VuforiaCameraController").AddComponent<VuforiaCameraController>().SignCheckScript = signCheck;
+            SignCheck signCheck;
+            if (isWebcam)
+            {
+                new GameObject("Main Camera").AddComponent<Camera>();
+                var plane = new GameObject("OpenCVPlane");
+                plane.AddComponent<MeshRenderer>();
+                signCheck = plane.AddComponent<SignCheck>();
+                var helper = plane.AddComponent<WebCamTextureToMatHelper>();
+                helper.onInitialized = signCheck.OnWebCamTextureToMatHelperInited;
+                helper.onDisposed = signCheck.OnWebCamTextureToMatHelperDisposed;
+                signCheck.IsDebug = true;
+            }
+            else
+            {
+                var camera = new GameObject("ARCamera");
+                signCheck = camera.AddComponent<SignCheck>();
+                camera.AddComponent<VuforiaToMat>();
+                new GameObject("VuforiaCameraController").AddComponent<VuforiaCameraController>().SignCheckScript = signCheck;
+            }
 
+            view.SignCheck = signCheck;
             signCheck.BanknotePositionChecker = positionChecker;
             signCheck.WaitTimeBeforeStop = waitTimeBeforeStop;
             signCheck.BanknoteBorderImage = new GameObject("BanknoteBorderImage").AddComponent<RawImage>();
             signCheck.CheckResultImage = new GameObject("CheckResultImage").AddComponent<RawImage>();
             signCheck.CheckResultImage.color = new Color(255, 255, 255, 0);
             signCheck.DebugText = new GameObject("DebugText").AddComponent<Text>();
-            signCheck.FindBanknoteText = new GameObject("FindBanknoteText");
             signCheck.BanknoteNameText = new GameObject("BanknoteNameText");
             signCheck.BanknoteNameText.AddComponent<Text>();
-            signCheck.RotateBanknote = new GameObject("RotateBanknote");
-            signCheck.BnkGreenAngleWarningRawImage = new GameObject("BnkGreenAngleWarningRawImage");
             signCheck.FilterButton = new GameObject("FilterButton");
             Child(signCheck.FilterButton, "Text").AddComponent<Text>();
-            signCheck.LightOnButton = new GameObject("LightOnButton");
-            signCheck.LightOffButton = new GameObject("LightOffButton");
+            if (!isWebcam)
+            {
+                signCheck.FindBanknoteText = new GameObject("FindBanknoteText");
+                signCheck.RotateBanknote = new GameObject("RotateBanknote");
+                signCheck.BnkGreenAngleWarningRawImage = new GameObject("BnkGreenAngleWarningRawImage");
+                signCheck.LightOnButton = new GameObject("LightOnButton");
+                signCheck.LightOffButton = new GameObject("LightOffButton");
+            }
+
             signCheck.DebugColorsRawImages = new GameObject("DebugColorsRawImages");
             signCheck.NormalColorRawImage = ColorImages(signCheck.DebugColorsRawImages, "NormalColorRawImage");
             signCheck.ReverceColorRawImage = ColorImages(signCheck.DebugColorsRawImages, "ReverceColorRawImage");
@@ -105,16 +127,31 @@ namespace Example
 
             if (args.Length < 2 || !Poses.ContainsKey(args[0]))
             {
-                Console.WriteLine("usage: signcheck <200|2000> <folder> [torch-on|torch-off|away|back|reset ...]"
+                Console.WriteLine("usage: signcheck <200|2000> <folder> [webcam] [torch-on|torch-off|away|back|filter|filter-back|reset ...]"
                                   + " | signcheck frames <200|2000> <folder> <accept|notaccept>");
                 return;
             }
 
+            foreach (var frames in new[] { "front", "angle" })
+            {
+                var path = Path.Combine(args[1], frames);
+                if (!Directory.Exists(path) || !Directory.EnumerateFiles(path).Any())
+                {
+                    Console.WriteLine("No camera frames in " + path + " (front/: the note held flat, angle/: tilted)");
+                    return;
+                }
+            }
+
+            var isWebcam = args.Length > 2 && args[2] == "webcam";
             // The scene's wait before "banknote not found" is short, so the away run ends soon.
-            var view = Build(args[0], 3);
+            var view = Build(args[0], 3, isWebcam);
             try
             {
-                Check(view, args[1], args.Skip(2));
+                var result = Check(view, args[1], args.Skip(isWebcam ? 3 : 2));
+                if (result == "no result")
+                {
+                    Console.WriteLine("Result: no result within a minute");
+                }
             }
             finally
             {
@@ -162,21 +199,28 @@ namespace Example
             var end = DateTime.Now.AddMinutes(1);
             for (var frame = 0; DateTime.Now < end; frame++)
             {
-                Host.Frame();
                 Thread.Sleep(30);
+                Host.Frame();
                 var position = signCheck.CurrentBanknotePosition;
                 if (position != lastPosition)
                 {
                     Console.WriteLine("Position: " + PositionName(position));
                     lastPosition = position;
-                    // The user takes a moment (10 frames) to tilt the note as asked.
-                    tiltFrame = position != null && position == BanknotePositions.AngleBanknote ? frame + 10 : -1;
+                    // The user takes a moment (10 frames) to tilt the note as asked; with no pose
+                    // check in the plain-camera variant, the frames change at once.
+                    tiltFrame = position != null && position == BanknotePositions.AngleBanknote ? frame + (view.IsWebcam ? 0 : 10) : -1;
                 }
 
                 if (frame == tiltFrame)
                 {
                     Console.WriteLine("Host: the note is tilted into position 2's pose; camera serves angle/");
                     HoldInPose(view, folder, 1);
+                    if (view.IsWebcam)
+                    {
+                        // The detectors are not held back until the note is tilted: the camera's
+                        // next frame comes at once, so they see no more of front/.
+                        Host.Frame();
+                    }
                 }
 
                 var screen = DescribeScreen(signCheck);
@@ -230,6 +274,21 @@ namespace Example
                     case "back":
                         view.Target.SetStatus(TrackableBehaviour.Status.TRACKED);
                         break;
+                    case "filter":
+                    case "filter-back":
+                        if (tap == "filter")
+                        {
+                            view.SignCheck.OnFilterClick();
+                        }
+                        else
+                        {
+                            view.SignCheck.OnFilterBackClick();
+                        }
+
+                        // The next frame shows the filtered view and the filter's name.
+                        Host.Frame();
+                        Console.WriteLine("Screen: filter \"" + view.SignCheck.FilterButton.transform.Find("Text").GetComponent<Text>().text + "\"");
+                        break;
                     case "reset":
                         HoldInPose(view, folder, 0);
                         view.SignCheck.OnResetClick();
@@ -266,12 +325,12 @@ namespace Example
         private static string DescribeScreen(SignCheck signCheck)
         {
             var parts = new List<string>();
-            if (signCheck.FindBanknoteText.activeSelf)
+            if (IsShown(signCheck.FindBanknoteText))
             {
                 parts.Add("\"find the banknote\"");
             }
 
-            if (signCheck.RotateBanknote.activeSelf)
+            if (IsShown(signCheck.RotateBanknote))
             {
                 parts.Add("\"turn the banknote over\"");
             }
@@ -281,7 +340,7 @@ namespace Example
                 parts.Add("border");
             }
 
-            if (signCheck.BnkGreenAngleWarningRawImage.activeSelf)
+            if (IsShown(signCheck.BnkGreenAngleWarningRawImage))
             {
                 parts.Add("pose warning (hold the note as the border shows)");
             }
@@ -292,8 +351,18 @@ namespace Example
                     StringResources.SignAcceptedImagePath, StringResources.SignNotAcceptedImagePath));
             }
 
-            parts.Add(signCheck.LightOffButton.activeSelf ? "torch-off button" : signCheck.LightOnButton.activeSelf ? "torch-on button" : "no torch button");
+            if (signCheck.LightOnButton != null)
+            {
+                parts.Add(signCheck.LightOffButton.activeSelf ? "torch-off button" : signCheck.LightOnButton.activeSelf ? "torch-on button" : "no torch button");
+            }
+
             return string.Join(", ", parts);
+        }
+
+        /// <summary>Whether the scene has the object (the plain-camera variant lacks some) and it is active.</summary>
+        private static bool IsShown(GameObject gameObject)
+        {
+            return gameObject != null && gameObject.activeSelf;
         }
 
         /// <summary>The file among the resources' images whose bytes the texture was loaded from.</summary>

@@ -4,15 +4,12 @@ using System.IO;
 using System.Linq;
 using Assets.Scenes.SignCheck.Scripts;
 using Assets.Scenes.SignCheck.Scripts.Cascades;
-using Assets.Scripts;
+using Example;
 using OpenCVForUnity;
-using OpenCVForUnityExample;
 using UnityEngine;
-using UnityEngine.UI;
 using Vuforia;
 using Xunit;
 using Cv = OpenCvSharp;
-using SignCheckScreen = Assets.Scenes.SignCheck.Scripts.SignCheck;
 
 /// <summary>
 /// The sign check's colour maths through the OpenCV stand-in. Expected values are worked out by hand
@@ -105,9 +102,10 @@ public class OpenCvTests
             Cv.Cv2.ImWrite(Path.Combine(folder, "frame.png"), frame);
         }
 
-        Host.Clear();
         Host.Errors.Clear();
-        var (signCheck, renderer) = BuildWebcamScene(folder);
+        var signCheck = SignCheckScene.Build("200", 30, true).SignCheck;
+        var renderer = signCheck.GetComponent<Renderer>();
+        CameraDevice.Instance.FrameFolder = folder;
         try
         {
             for (var i = 0; i < 8; i++)
@@ -137,34 +135,6 @@ public class OpenCvTests
             CameraDevice.Instance.FrameFolder = null;
             Directory.Delete(folder, true);
         }
-    }
-
-    /// <summary>
-    /// The webcam variant of the check scene: the check, its webcam helper (events wired as the scene
-    /// wires them) and the plane's renderer on one object, the filter button, the result and border images.
-    /// </summary>
-    private static (SignCheckScreen, Renderer) BuildWebcamScene(string frameFolder)
-    {
-        DataTransferer.TransferObject.Nominal = "200";
-        CameraDevice.Instance.FrameFolder = frameFolder;
-        // Positions the cascades do not share with the check (no banknote checker here), so no HOG pass
-        // runs on the frame in the background.
-        BanknotePositions.FrontBanknote = new BanknotePosition();
-        BanknotePositions.AngleBanknote = new BanknotePosition();
-
-        new GameObject("Main Camera").AddComponent<Camera>();
-        var filterButton = new GameObject("FilterButton");
-        new GameObject("Text").AddComponent<Text>().transform.SetParent(filterButton.transform, false);
-        var plane = new GameObject("OpenCVPlane");
-        var renderer = plane.AddComponent<MeshRenderer>();
-        var signCheck = plane.AddComponent<SignCheckScreen>();
-        signCheck.FilterButton = filterButton;
-        signCheck.CheckResultImage = new GameObject("CheckResultImage").AddComponent<RawImage>();
-        signCheck.BanknoteBorderImage = new GameObject("BanknoteBorderImage").AddComponent<RawImage>();
-        var helper = plane.AddComponent<WebCamTextureToMatHelper>();
-        helper.onInitialized = signCheck.OnWebCamTextureToMatHelperInited;
-        helper.onDisposed = signCheck.OnWebCamTextureToMatHelperDisposed;
-        return (signCheck, renderer);
     }
 
     private static byte[] Greys(Renderer renderer)

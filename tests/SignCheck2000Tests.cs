@@ -48,11 +48,12 @@ public class SignCheck2000Tests : IClassFixture<SignCheck2000FramesFixture>, IDi
     }
 
     [Theory]
-    [InlineData("accept", "Accept")]
-    [InlineData("notaccept", "NotAccept")]
-    public void Screen_AcceptsAStripeThatMovesWhenTiltedAndRejectsOneThatStays(string frames, string expected)
+    [InlineData("accept", "Accept", false)]
+    [InlineData("notaccept", "NotAccept", false)]
+    [InlineData("accept", "Accept", true)]
+    public void Screen_AcceptsAStripeThatMovesWhenTiltedAndRejectsOneThatStays(string frames, string expected, bool isWebcam)
     {
-        var view = SignCheckScene.Build("2000", 30);
+        var view = SignCheckScene.Build("2000", 30, isWebcam);
         var result = SignCheckScene.Check(view, Path.Combine(_frames.Folder, frames), new string[0]);
 
         Assert.Equal(expected, result);
@@ -96,6 +97,28 @@ public class SignCheck2000Tests : IClassFixture<SignCheck2000FramesFixture>, IDi
         Assert.Equal(SignCheckResult.NotComplete, view.SignCheck.CurrentSignCheckResult);
         Assert.Null(view.SignCheck.CurrentBanknotePosition);
         Assert.True(view.SignCheck.CheckResultImage.color.a > 0);
+    }
+
+    [Fact]
+    public void Run_SaysInOneLineThatTheAngledFramesAreMissing()
+    {
+        var folder = Path.Combine(_frames.Folder, "no-angle");
+        Directory.CreateDirectory(Path.Combine(folder, "front"));
+        File.Copy(Path.Combine(_frames.Folder, "accept", "front", "0.png"), Path.Combine(folder, "front", "0.png"));
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            SignCheckScene.Run(new[] { "2000", folder });
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        Assert.Equal("No camera frames in " + Path.Combine(folder, "angle") + " (front/: the note held flat, angle/: tilted)" + Environment.NewLine,
+            output.ToString());
     }
 
     [Theory]
@@ -152,7 +175,7 @@ public class SignCheck2000Tests : IClassFixture<SignCheck2000FramesFixture>, IDi
     private static Cv.Mat DrawSign(bool isAngle, double stripe)
     {
         const int margin = SignCheck2000Frames.Margin * 4;
-        using (var window = SignCheck2000Frames.DrawWindow(isAngle, stripe, 0, 0, 4))
+        using (var window = SignCheck2000Frames.DrawWindow(isAngle, stripe, 4))
         {
             return new Cv.Mat(window, new Cv.Rect(margin, margin, window.Width - 2 * margin, window.Height - 2 * margin)).Clone();
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -21,6 +22,9 @@ public class SignCheck200Tests
     private static string RunScreen(bool isHueShift, double[] reverceLight = null, double[][] normalNumbers = null)
     {
         var folder = Path.Combine(Path.GetTempPath(), "signcheck200-" + Guid.NewGuid().ToString("N"));
+        // The culture of the app's first language, whose decimal comma the cascade files must not meet.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
         try
         {
             SignCheck200Frames.Write(folder, isHueShift, reverceLight, normalNumbers);
@@ -32,6 +36,7 @@ public class SignCheck200Tests
         }
         finally
         {
+            CultureInfo.CurrentCulture = culture;
             Host.Clear();
             Directory.Delete(folder, true);
         }
