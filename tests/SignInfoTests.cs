@@ -60,6 +60,28 @@ public class SignInfoTests : IDisposable
         Assert.Equal("FirstScene", SceneManager.GetActiveScene().name);
     }
 
+    [Fact]
+    public void Start_ReadsStreamingAssetsGivenAsAUrlAsInsideTheApk()
+    {
+        var streamingAssetsPath = Application.streamingAssetsPath;
+        File.Delete(AssetPath.GetAndroidFilePath("mscdb_v1_0_6.bytes"));
+        Application.streamingAssetsPath = new Uri(streamingAssetsPath).AbsoluteUri;
+        try
+        {
+            StartScene.Build();
+            Host.Frame();
+            Assert.True(File.Exists(AssetPath.GetAndroidFilePath("mscdb_v1_0_6.bytes")));
+
+            var o = SignInfoScene.Build(3);
+            Assert.Equal("Микротекст", o.Name.text);
+            Assert.Empty(Host.Errors);
+        }
+        finally
+        {
+            Application.streamingAssetsPath = streamingAssetsPath;
+        }
+    }
+
     [Theory]
     [InlineData(1, "Водяной знак", "LumenSign(Clone)")]
     [InlineData(3, "Микротекст", "Canvas [Loupe](Clone)")]
