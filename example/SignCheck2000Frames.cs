@@ -6,15 +6,12 @@ using Cv = OpenCvSharp;
 namespace Example
 {
     /// <summary>
-    /// Camera frames of the 2000-ruble sign, drawn (no real note is at hand) in the geometry
-    /// Rub2000Scanner reads: a light plate under a dark top band, a dark line running out to the
-    /// right, a dark bar on the left, and a yellowish stripe between band and line whose height
-    /// moves when a genuine note is tilted. The front view is 60x44 sign units, the angled
-    /// (foreshortened) one 68x40.
+    /// Camera frames of the 2000-ruble sign, drawn in the geometry Rub2000Scanner reads: a plate
+    /// under a dark band, a line to the right, a bar on the left, and a stripe between band and
+    /// line whose height moves when a genuine note is tilted.
     /// </summary>
     public static class SignCheck2000Frames
     {
-        /// <summary>Frame pixels a sign unit (before a frame's small jitter).</summary>
         public const double PixelsPerUnit = 4;
 
         /// <summary>Paper round the sign inside a cascade window, in sign units.</summary>
@@ -51,10 +48,7 @@ namespace Example
             return new Cv.Size(g.Width + 2 * Margin, g.Height + 2 * Margin);
         }
 
-        /// <summary>
-        /// Writes folder/front/*.png and folder/angle/*.png, count frames each; the stripe moves
-        /// between the views when isStripeMoved (a genuine sign), else it keeps its place.
-        /// </summary>
+        /// <summary>Writes count frames to folder/front and folder/angle; isStripeMoved: a genuine sign.</summary>
         public static void Write(string folder, bool isStripeMoved, int count = 6)
         {
             for (var i = 0; i < count; i++)
@@ -64,10 +58,7 @@ namespace Example
             }
         }
 
-        /// <summary>
-        /// A BGR frame: the note's paper with guilloche lines and print, and the sign near the
-        /// middle, shifted and sized a little differently for each seed.
-        /// </summary>
+        /// <summary>A BGR frame: paper, guilloche and print, the sign near the middle placed and sized by seed.</summary>
         public static Cv.Mat DrawFrame(bool isAngle, double stripe, int seed)
         {
             var random = new Random(seed);
@@ -87,10 +78,7 @@ namespace Example
             return frame;
         }
 
-        /// <summary>
-        /// Only the window (BGR), pixelsPerUnit pixels a sign unit (drawn 8 times larger and
-        /// shrunk).
-        /// </summary>
+        /// <summary>Only the window (BGR), drawn 8 times larger and shrunk.</summary>
         public static Cv.Mat DrawWindow(bool isAngle, double stripe, int pixelsPerUnit)
         {
             var k = 8 * pixelsPerUnit;
@@ -110,8 +98,7 @@ namespace Example
 
             var stripeY = g.Top + stripe * (g.RightLineY - g.Top);
             Cv.Cv2.Rectangle(mat, Box(0, 0, g.Width, g.Height), Plate, -1);
-            // The band and the line run out past the plate, so that a window found a little off
-            // still has them where Rub2000Scanner looks.
+            // Band and line run out past the plate, where a window found a little off looks for them.
             Cv.Cv2.Rectangle(mat, Box(0, -Margin, g.Width, g.Top + Margin), Band, -1);
             Cv.Cv2.Rectangle(mat, Box(g.RightLineX, g.RightLineY - 2, g.Width - g.RightLineX + Margin, 4), Line, -1);
             Cv.Cv2.Rectangle(mat, Box(3, 12, 6, g.Height - 20), LeftBar, -1);

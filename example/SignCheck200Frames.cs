@@ -6,16 +6,13 @@ using Cv = OpenCvSharp;
 namespace Example
 {
     /// <summary>
-    /// Camera frames of the 200-ruble sign, drawn (no real note is at hand): a bluish shape on the
-    /// yellowish note holding three coloured numbers, in the normal and in the reversed view, in
-    /// the proportions Rub200NumbersFinder expects. The shape is the bright part of its LAB_B filter;
-    /// the numbers share the shape's red channel, so only the shape's outline changes red. A
-    /// reversed view turns the numbers' order over.
+    /// Camera frames of the 200-ruble sign, drawn: a bluish shape holding three coloured numbers
+    /// on the yellowish note, normal and reversed (numbers in the other order), in the proportions
+    /// Rub200NumbersFinder expects.
     /// </summary>
     public static class SignCheck200Frames
     {
-        /// <summary>Frame pixels per sign unit: the cascades search at half size, so 2 puts the sign
-        /// on the first search scale.</summary>
+        /// <summary>Frame pixels a sign unit: the first scale of the cascades' half-size search.</summary>
         public const int PixelsPerUnit = 2;
 
         public static readonly double[] Paper = { 240, 225, 110 };
@@ -42,15 +39,12 @@ namespace Example
         }
 
         /// <summary>
-        /// Writes folder/front/*.png (normal view) and folder/angle/*.png (reversed view). With
-        /// isHueShift the numbers change hue between the views (a genuine sign), else they keep it;
-        /// tint (RGB gains, or null) lights the reversed view differently; normalNumbers replaces
-        /// NormalNumbers.
+        /// Writes folder/front (normal view) and folder/angle (reversed view); isHueShift: a genuine
+        /// sign; tint: RGB gains of another light on the reversed view.
         /// </summary>
         public static void Write(string folder, bool isHueShift, double[] tint = null, double[][] normalNumbers = null)
         {
             normalNumbers = normalNumbers ?? NormalNumbers;
-            // Two frames, the window on the cascades' search grid (a multiple of 48 px) in each.
             for (var i = 0; i < 2; i++)
             {
                 var origin = new Cv.Point(528 + 48 * i, 288 - 48 * i);
@@ -59,10 +53,7 @@ namespace Example
             }
         }
 
-        /// <summary>
-        /// RGB gains of a light that turns the shape's hue by degrees in the Lieber (LPY) plane and
-        /// keeps its lightness and chroma, the change SignCheck's background correction undoes.
-        /// </summary>
+        /// <summary>RGB gains of a light that turns the shape's hue by degrees in the LPY plane.</summary>
         public static double[] RotatedLight(double degrees)
         {
             var shape = new RGB { R = Shape[0], G = Shape[1], B = Shape[2] };

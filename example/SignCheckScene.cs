@@ -100,7 +100,7 @@ namespace Example
             signCheck.BanknoteNameText = new GameObject("BanknoteNameText");
             signCheck.BanknoteNameText.AddComponent<Text>();
             signCheck.FilterButton = new GameObject("FilterButton");
-            Child(signCheck.FilterButton, "Text").AddComponent<Text>();
+            SignInfoScene.Child("Text", signCheck.FilterButton.transform).AddComponent<Text>();
             if (!isWebcam)
             {
                 signCheck.FindBanknoteText = new GameObject("FindBanknoteText");
@@ -415,20 +415,13 @@ namespace Example
 
         private static GameObject ColorImages(GameObject parent, string name)
         {
-            var images = Child(parent, name);
+            var images = SignInfoScene.Child(name, parent.transform);
             foreach (var child in new[] { "Num0_2", "Num0_1", "Num2", "BgColor" })
             {
-                Child(images, child).AddComponent<RawImage>();
+                SignInfoScene.Child(child, images.transform).AddComponent<RawImage>();
             }
 
             return images;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

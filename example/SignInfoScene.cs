@@ -44,8 +44,7 @@ namespace Example
 
         private static T Add<T>(string name, Transform parent, out GameObject go) where T : Component
         {
-            go = new GameObject(name);
-            go.transform.SetParent(parent, false);
+            go = Child(name, parent);
             return go.AddComponent<T>();
         }
 
@@ -54,7 +53,8 @@ namespace Example
             return Add<T>(name, parent, out _);
         }
 
-        private static GameObject Child(string name, Transform parent)
+        /// <summary>A new object under parent, as the other scene builders make them too.</summary>
+        internal static GameObject Child(string name, Transform parent)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);

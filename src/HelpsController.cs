@@ -28,7 +28,7 @@ public class HelpsController : MonoBehaviour
 
     public void InitHelpImages(SignType signType)
     {
-        // With None, the slides and text keep whatever they showed before. A type without a case
+        // With NULL, the slides and text keep whatever they showed before. A type without a case
         // below behaves the same way.
         if (signType == SignType.NULL)
         {

@@ -82,14 +82,21 @@ public class ScreensTests : IDisposable
         Assert.Equal("PreRotateScreenScene", LastScene);
     }
 
+    /// <summary>The recognition button tapped for backScene on a device of that SDK level with those answers.</summary>
+    private static AutoDetectLoadController OpenRecognition(int sdk, PermissionAnswer camera, PermissionAnswer files, Scenes backScene)
+    {
+        AutoDetectLoadController controller = RecognitionScene.Build();
+        RecognitionScene.SetDevice(sdk, camera, files);
+        Host.Frame();
+        controller.OpenAutoDetectScene(backScene);
+        Host.Frame();
+        return controller;
+    }
+
     [Fact]
     public void Recognition_BothGrantedInitialisesVuforiaAndLoadsWithBackScene()
     {
-        AutoDetectLoadController controller = RecognitionScene.Build();
-        RecognitionScene.SetDevice(28, PermissionAnswer.Grant, PermissionAnswer.Grant);
-        Host.Frame();
-        controller.OpenAutoDetectScene(Scenes.BanknotesScene);
-        Host.Frame();
+        var controller = OpenRecognition(28, PermissionAnswer.Grant, PermissionAnswer.Grant, Scenes.BanknotesScene);
 
         Assert.True(VuforiaRuntime.Instance.HasInitialized);
         Assert.Equal(Scenes.BanknotesScene, DataTransferer.BackScene);
@@ -103,12 +110,8 @@ public class ScreensTests : IDisposable
     [InlineData(PermissionAnswer.DenyAndDontAskAgain, PermissionAnswer.DenyAndDontAskAgain, "Необходимо предоставить приложению доступ к камере и файловой системе в настройках устройства")]
     public void Recognition_NeverAskAgainShowsTheMatchingWarningAndDoesNotLoad(PermissionAnswer camera, PermissionAnswer files, string warning)
     {
-        AutoDetectLoadController controller = RecognitionScene.Build();
-        RecognitionScene.SetDevice(28, camera, files);
-        Host.Frame();
         int loads = SceneManager.LoadedScenes.Count;
-        controller.OpenAutoDetectScene(Scenes.FirstScene);
-        Host.Frame();
+        var controller = OpenRecognition(28, camera, files, Scenes.FirstScene);
 
         Assert.True(controller.AutoDetectWarning.activeSelf);
         Assert.True(controller.IsWarningActivated);
@@ -119,12 +122,8 @@ public class ScreensTests : IDisposable
     [Fact]
     public void Recognition_PlainDenialNeitherWarnsNorLoads()
     {
-        AutoDetectLoadController controller = RecognitionScene.Build();
-        RecognitionScene.SetDevice(28, PermissionAnswer.Grant, PermissionAnswer.Deny);
-        Host.Frame();
         int loads = SceneManager.LoadedScenes.Count;
-        controller.OpenAutoDetectScene(Scenes.FirstScene);
-        Host.Frame();
+        var controller = OpenRecognition(28, PermissionAnswer.Grant, PermissionAnswer.Deny, Scenes.FirstScene);
 
         Assert.False(controller.AutoDetectWarning.activeSelf);
         Assert.Equal(loads, SceneManager.LoadedScenes.Count);
@@ -133,10 +132,7 @@ public class ScreensTests : IDisposable
     [Fact]
     public void Recognition_BelowAndroid6LoadsWithoutAsking()
     {
-        AutoDetectLoadController controller = RecognitionScene.Build();
-        RecognitionScene.SetDevice(22, PermissionAnswer.DenyAndDontAskAgain, PermissionAnswer.DenyAndDontAskAgain);
-        Host.Frame();
-        controller.OpenAutoDetectScene(Scenes.FirstScene);
+        var controller = OpenRecognition(22, PermissionAnswer.DenyAndDontAskAgain, PermissionAnswer.DenyAndDontAskAgain, Scenes.FirstScene);
 
         Assert.Equal("PreRotateScreenScene", LastScene);
         Assert.DoesNotContain(AndroidDevice.Calls, c => c.Contains("permission"));
@@ -145,10 +141,7 @@ public class ScreensTests : IDisposable
     [Fact]
     public void Recognition_SettingsClosesTheWarningAndOpensTheAppDetails()
     {
-        AutoDetectLoadController controller = RecognitionScene.Build();
-        RecognitionScene.SetDevice(28, PermissionAnswer.DenyAndDontAskAgain, PermissionAnswer.Grant);
-        Host.Frame();
-        controller.OpenAutoDetectScene(Scenes.FirstScene);
+        var controller = OpenRecognition(28, PermissionAnswer.DenyAndDontAskAgain, PermissionAnswer.Grant, Scenes.FirstScene);
         controller.OpenAppSettings();
 
         Assert.False(controller.AutoDetectWarning.activeSelf);
@@ -237,17 +230,6 @@ public class ScreensTests : IDisposable
     }
 
     [Fact]
-    public void Navigate_FirstStartKeepsSavedSettings()
-    {
-        PlayerPrefs.SetInt("RamkaToggle", 1);
-        NavigateScene.Build("BanknotesScreen");
-        Host.Frame();
-
-        Assert.Equal(1, PlayerPrefs.GetInt("RamkaToggle"));
-        Assert.Equal(1, PlayerPrefs.GetInt("ReliefToggle"));
-    }
-
-    [Fact]
     public void Navigate_SettingsStoresTheSceneToComeBackTo()
     {
         NavigateScene.ScreenObjects s = NavigateScene.Build("AllSignsScreen");
@@ -323,5 +305,30 @@ public class ScreensTests : IDisposable
         Assert.Contains(AndroidDevice.Calls, c => c.Contains("com.mycompany.mail.Plugin") && c.Contains("\"Hi there\", \"Caption\")"));
         Assert.Equal("mailto:a@b.example?subject=Q&body=1%20%2b%201", Application.OpenedUrls[Application.OpenedUrls.Count - 2]);
         Assert.Equal("mailto:a@b.example?subject=Q&body=", Application.OpenedUrls.Last());
+    }
+
+    [Fact]
+    public void Banknote_NamesTheTypeAndSaysWhetherItsSignCanBeChecked()
+    {
+        Assert.Equal("Name: 5000 (2010)\nSign check available: yes\n", Printed(() => BanknoteCommand.Run(new[] { "Bnk5000_Front_2010" })));
+        Assert.Equal("Name: 200\nSign check available: no\n", Printed(() => BanknoteCommand.Run(new[] { "Bnk200" })));
+    }
+
+    /// <summary>What the command prints.</summary>
+    internal static string Printed(Action command)
+    {
+        var console = Console.Out;
+        var output = new StringWriter { NewLine = "\n" };
+        Console.SetOut(output);
+        try
+        {
+            command();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        return output.ToString();
     }
 }

@@ -105,20 +105,8 @@ public class SignCheck2000Tests : IClassFixture<SignCheck2000FramesFixture>, IDi
         var folder = Path.Combine(_frames.Folder, "no-angle");
         Directory.CreateDirectory(Path.Combine(folder, "front"));
         File.Copy(Path.Combine(_frames.Folder, "accept", "front", "0.png"), Path.Combine(folder, "front", "0.png"));
-        var console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            SignCheckScene.Run(new[] { "2000", folder });
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-
-        Assert.Equal("No camera frames in " + Path.Combine(folder, "angle") + " (front/: the note held flat, angle/: tilted)" + Environment.NewLine,
-            output.ToString());
+        Assert.Equal("No camera frames in " + Path.Combine(folder, "angle") + " (front/: the note held flat, angle/: tilted)\n",
+            ScreensTests.Printed(() => SignCheckScene.Run(new[] { "2000", folder })));
     }
 
     [Theory]
@@ -181,7 +169,8 @@ public class SignCheck2000Tests : IClassFixture<SignCheck2000FramesFixture>, IDi
         }
     }
 
-    private static Mat ToMat(Cv.Mat bgr)
+    /// <summary>The stand-in's Mat of a 3-channel OpenCvSharp image, channels in their order.</summary>
+    internal static Mat ToMat(Cv.Mat bgr)
     {
         var bytes = new byte[bgr.Total() * 3];
         using (var packed = bgr.Clone())

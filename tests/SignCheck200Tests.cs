@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Assets.Scenes.SignCheck.Scripts;
 using Assets.Scenes.SignCheck.Scripts.BanknotesCascades;
 using Assets.Scenes.SignCheck.Scripts.Cascades;
@@ -81,14 +80,9 @@ public class SignCheck200Tests
     /// <summary>A frame-area Mat (RGB, as HogRunnable hands it on) of a BGR drawing.</summary>
     private static Mat ToRgbMat(Cv.Mat bgr)
     {
-        using (var rgb = new Cv.Mat())
+        using (var rgb = bgr.CvtColor(Cv.ColorConversionCodes.BGR2RGB))
         {
-            Cv.Cv2.CvtColor(bgr, rgb, Cv.ColorConversionCodes.BGR2RGB);
-            var bytes = new byte[rgb.Total() * 3];
-            Marshal.Copy(rgb.Data, bytes, 0, bytes.Length);
-            var mat = new Mat(rgb.Rows, rgb.Cols, CvType.CV_8UC3);
-            mat.put(0, 0, bytes);
-            return mat;
+            return SignCheck2000Tests.ToMat(rgb);
         }
     }
 

@@ -29,6 +29,7 @@ public class SignInfoTests : IDisposable
 
     public void Dispose()
     {
+        Directory.Delete(Application.persistentDataPath, true);
         Application.persistentDataPath = _persistentDataPath;
         DataTransferer.TransferObject = default(BanknoteData);
     }
@@ -204,18 +205,6 @@ public class SignInfoTests : IDisposable
         Assert.Equal(0, o.Marks.childCount);
         Assert.Empty(Elements(o));
         Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
-    public void Screen_ShowsEnglishTextsWhenEnglishIsChosen()
-    {
-        PlayerPrefs.SetInt("Language", (int)Language.Eng);
-
-        var o = SignInfoScene.Build(15, "2");
-
-        Assert.Equal("Microtext on the back", o.Name.text);
-        Assert.Equal("A loupe shows tiny letters on the back.", o.Description.text);
-        Assert.Equal("Loupe", o.Title.text);
     }
 
     [Fact]

@@ -40,21 +40,18 @@ public static class SimpleGesture
 
         public readonly List<Action<GestureInfoSwipe>> Left = new List<Action<GestureInfoSwipe>>();
         public readonly List<Action<GestureInfoSwipe>> Right = new List<Action<GestureInfoSwipe>>();
-        private int _fingerId = -1;
         private Vector2 _firstPosition;
 
         private void Update()
         {
             foreach (Touch touch in Input.touches)
             {
-                if (touch.phase == TouchPhase.Began && _fingerId < 0)
+                if (touch.phase == TouchPhase.Began)
                 {
-                    _fingerId = touch.fingerId;
                     _firstPosition = touch.position;
                 }
-                else if (touch.fingerId == _fingerId && touch.phase == TouchPhase.Ended)
+                else if (touch.phase == TouchPhase.Ended)
                 {
-                    _fingerId = -1;
                     float dx = touch.position.x - _firstPosition.x;
                     float dy = touch.position.y - _firstPosition.y;
                     if (Math.Abs(dx) >= MinDistance && Math.Abs(dx) > Math.Abs(dy))

@@ -153,12 +153,6 @@ namespace UnityEngine
             {
                 return (T)(Component)transform;
             }
-            if (typeof(ISingleComponent).IsAssignableFrom(typeof(T)) && GetComponent<ISingleComponent>() != null)
-            {
-                Debug.Log("Can't add component '" + typeof(T).Name + "' to " + name +
-                          " because such a component is already added to the game object!");
-                return null;
-            }
             var c = (T)Activator.CreateInstance(typeof(T), true);
             Attach(c);
             return c;
@@ -169,11 +163,6 @@ namespace UnityEngine
             c.owner = this;
             components.Add(c);
         }
-    }
-
-    /// <summary>Marks components of which a GameObject holds one at most (Unity's DisallowMultipleComponent).</summary>
-    internal interface ISingleComponent
-    {
     }
 
     public class Component : Object

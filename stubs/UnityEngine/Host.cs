@@ -63,7 +63,6 @@ namespace UnityEngine
             }
             Input.EndFrame();
             Time.frameCount++;
-            Time.time += Time.deltaTime;
         }
 
         public static void Frames(int n)
@@ -87,17 +86,6 @@ namespace UnityEngine
             Objects.Clear();
             PendingDestroys.Clear();
             Coroutines.Clear();
-        }
-
-        public static void Pause(bool paused)
-        {
-            foreach (var o in Objects.Where(o => !o.destroyed && o.activeInHierarchy).ToList())
-            {
-                foreach (var b in o.components.OfType<MonoBehaviour>().ToList())
-                {
-                    Call(b, "OnApplicationPause", paused);
-                }
-            }
         }
 
         /// <summary>Resources.Load(resourcesPath) returns the asset; a GameObject asset leaves the scene.</summary>
@@ -291,25 +279,6 @@ namespace UnityEngine
             {
                 return map.TryGetValue(o, out var c) ? c : o;
             }
-            if (value is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
-            {
-                var copy = (Array)a.Clone();
-                for (var i = 0; i < copy.Length; i++)
-                {
-                    copy.SetValue(Remap(copy.GetValue(i), map), i);
-                }
-                return copy;
-            }
-            if (value is IList list && value.GetType().IsGenericType &&
-                typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
-            {
-                var copy = (IList)Activator.CreateInstance(value.GetType());
-                foreach (var item in list)
-                {
-                    copy.Add(Remap(item, map));
-                }
-                return copy;
-            }
             return value;
         }
     }
@@ -331,7 +300,6 @@ namespace UnityEngine
             get { return 1f / 30; }
         }
 
-        public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
     }
 }

@@ -8,9 +8,7 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
@@ -18,18 +16,15 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
     public enum DeviceOrientation
     {
-        Unknown,
         Portrait,
         PortraitUpsideDown,
         LandscapeLeft,

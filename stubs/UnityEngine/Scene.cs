@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.SceneManagement: SceneManager records the scenes asked for (LoadedScenes,
-// UnloadedScenes) and prints each load; the host builds the scene's objects itself.
+// Stand-in for UnityEngine.SceneManagement: SceneManager records the scenes loaded (LoadedScenes) and
+// prints each load; the host builds the scene's objects itself.
 using System;
 using System.Collections.Generic;
 
@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static readonly List<string> LoadedScenes = new List<string>();
-        public static readonly List<string> UnloadedScenes = new List<string>();
 
         public static void LoadScene(string sceneName)
         {
@@ -23,7 +22,6 @@ namespace UnityEngine.SceneManagement
 
         public static bool UnloadScene(string sceneName)
         {
-            UnloadedScenes.Add(sceneName);
             return true;
         }
 

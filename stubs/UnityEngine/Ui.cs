@@ -7,7 +7,6 @@ namespace UnityEngine
         public int left { get; set; }
         public int right { get; set; }
         public int top { get; set; }
-        public int bottom { get; set; }
     }
 }
 
@@ -64,8 +63,7 @@ namespace UnityEngine.UI
         public float value { get; set; }
     }
 
-    /// <summary>One layout group at most per GameObject, as in Unity: AddComponent of a second gives null.</summary>
-    public abstract class LayoutGroup : MonoBehaviour, ISingleComponent
+    public abstract class LayoutGroup : MonoBehaviour
     {
         public RectOffset padding { get; set; } = new RectOffset();
     }

@@ -10,9 +10,9 @@ namespace Vuforia
 {
     public class CameraDevice
     {
-        public enum CameraDirection { CAMERA_DEFAULT, CAMERA_BACK, CAMERA_FRONT }
+        public enum CameraDirection { CAMERA_DEFAULT }
 
-        public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_CONTINUOUSAUTO }
+        public enum FocusMode { FOCUS_MODE_CONTINUOUSAUTO }
 
         private static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".bmp" };
 
@@ -38,9 +38,6 @@ namespace Vuforia
                     .OrderBy(f => f, StringComparer.Ordinal).ToArray();
             }
         }
-
-        /// <summary>Host side: the last torch mode set.</summary>
-        public bool IsFlashTorchOn { get; private set; }
 
         public bool Init(CameraDirection cameraDirection)
         {
@@ -92,7 +89,6 @@ namespace Vuforia
 
         public bool SetFlashTorchMode(bool on)
         {
-            IsFlashTorchOn = on;
             Console.WriteLine("Torch: " + (on ? "on" : "off"));
             return true;
         }

@@ -10,43 +10,14 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
     /// </summary>
     public static class Cascades2000
     {
-        /// <summary>
-        /// New cascades for the positions in BanknotePositions, which must be set first. The
-        /// windows are the sign in Rub2000Scanner's units (60x44 front, 68x40 angled) with 4 units
-        /// of paper round it; InsideRect is the sign itself. The cascade files are HOG templates of
-        /// a drawn sign (tools/HogTemplate2000), not detectors trained on the real note.
-        /// </summary>
+        /// <summary>New cascades for the positions in BanknotePositions, which must be set first.</summary>
         public static BanknoteCascades Get2000HogCascades()
         {
-            var front = new HogCascade
-            {
-                Name = "2000 front",
-                BanknotePosition = BanknotePositions.FrontBanknote,
-                CascadePath = "HogCascades/2000/front.txt",
-                WinSize = new Size(68, 52),
-                InsideRect = new Rect(4, 4, 60, 44),
-                IsComputeHorisontalExtremum = true
-            };
+            var front = Get2000HogCascade("2000 front", "HogCascades/2000/front.txt", 60, 44);
+            front.BanknotePosition = BanknotePositions.FrontBanknote;
 
-            var angle = new HogCascade
-            {
-                Name = "2000 angle",
-                BanknotePosition = BanknotePositions.AngleBanknote,
-                CascadePath = "HogCascades/2000/angle.txt",
-                WinSize = new Size(76, 48),
-                InsideRect = new Rect(4, 4, 68, 40),
-                IsComputeHorisontalExtremum = true
-            };
-
-            foreach (var cascade in new[] { front, angle })
-            {
-                // The search runs on the frame blurred against camera noise and shrunk to 0.35,
-                // at the scale steps the cascade files were made for.
-                cascade.Scale = 0.35;
-                cascade.HogScale = 1.07;
-                cascade.Hit = 0;
-                cascade.BlurSize = new Size(5, 5);
-            }
+            var angle = Get2000HogCascade("2000 angle", "HogCascades/2000/angle.txt", 68, 40);
+            angle.BanknotePosition = BanknotePositions.AngleBanknote;
 
             return new BanknoteCascades
             {
@@ -58,6 +29,27 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
                     AngleCascade = angle,
                     PositiveEpsilon = 0.25
                 }
+            };
+        }
+
+        /// <summary>
+        /// The window is the sign in Rub2000Scanner's units with 4 units of paper round it;
+        /// InsideRect is the sign itself. The search runs on the frame blurred against camera noise
+        /// and shrunk to 0.35, at the scale steps the cascade files were made for.
+        /// </summary>
+        private static HogCascade Get2000HogCascade(string name, string cascadePath, int signWidth, int signHeight)
+        {
+            return new HogCascade
+            {
+                Name = name,
+                CascadePath = cascadePath,
+                WinSize = new Size(signWidth + 8, signHeight + 8),
+                InsideRect = new Rect(4, 4, signWidth, signHeight),
+                IsComputeHorisontalExtremum = true,
+                Scale = 0.35,
+                HogScale = 1.07,
+                Hit = 0,
+                BlurSize = new Size(5, 5)
             };
         }
     }

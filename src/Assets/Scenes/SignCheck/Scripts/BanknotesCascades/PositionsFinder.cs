@@ -11,10 +11,9 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
     public static class PositionsFinder
     {
         /// <summary>
-        /// The first row, scanning from the top (from the bottom when isReverce), whose mean has
-        /// gone past halfway from the first scanned row's mean to the mean farthest from it.
-        /// The row is counted from the top either way; a mat without any change gives the first
-        /// scanned row.
+        /// The first row, from the top (the bottom when isReverce), whose mean is past halfway from
+        /// the first scanned row's mean to the farthest one; counted from the top, the first scanned
+        /// row when nothing changes.
         /// </summary>
         public static int GetColorChangePositionByRows(Mat mat, bool isReverce)
         {
@@ -83,10 +82,9 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
         }
 
         /// <summary>
-        /// The sign's span in a strip of the LAB_B filter (Lab of the channels taken in reverse
-        /// order, where the sign is the brighter part): the first and the last column, averaged
-        /// over the strip's rows, above the midpoint of the darkest and the brightest column.
-        /// Left = Right = 0 when the strip has no contrast; Row is the caller's.
+        /// The sign's span in a strip of the LAB_B filter, where the sign is brighter: the first and
+        /// last column mean above the midpoint of the darkest and brightest. Left = Right = 0 without
+        /// contrast; Row is the caller's.
         /// </summary>
         public static LeftRihtPos GetLeftRihtPosForInverceRow(Mat rowMat)
         {
