@@ -14,14 +14,23 @@ namespace Assets.Scripts
     {
         public static byte[] GetFileBytes(string path)
         {
-            var fullPath = GetStreamingAssetsPath(path);
-            return IsUrl(fullPath) ? Download(fullPath) : File.ReadAllBytes(fullPath);
+            if (!IsStreamingAssetsUrl())
+            {
+                return File.ReadAllBytes(GetStreamingAssetsPath(path));
+            }
+
+            var request = UnityWebRequest.Get(GetStreamingAssetsPath(path));
+            request.SendWebRequest();
+            while (!request.isDone)
+            {
+            }
+
+            return request.downloadHandler.data;
         }
 
         public static string GetFileText(string path)
         {
-            var fullPath = GetStreamingAssetsPath(path);
-            return IsUrl(fullPath) ? Encoding.UTF8.GetString(Download(fullPath)) : File.ReadAllText(fullPath);
+            return IsStreamingAssetsUrl() ? Encoding.UTF8.GetString(GetFileBytes(path)) : File.ReadAllText(GetStreamingAssetsPath(path));
         }
 
         public static string GetAndroidFilePath(string fileName)
@@ -32,14 +41,13 @@ namespace Assets.Scripts
         public static void CopyAndroidFile(string fileName)
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            var fullPath = GetStreamingAssetsPath(fileName);
-            if (IsUrl(fullPath))
+            if (IsStreamingAssetsUrl())
             {
-                File.WriteAllBytes(GetAndroidFilePath(fileName), Download(fullPath));
+                File.WriteAllBytes(GetAndroidFilePath(fileName), GetFileBytes(fileName));
             }
             else
             {
-                File.Copy(fullPath, GetAndroidFilePath(fileName), true);
+                File.Copy(GetStreamingAssetsPath(fileName), GetAndroidFilePath(fileName), true);
             }
         }
 
@@ -48,20 +56,9 @@ namespace Assets.Scripts
             return Path.Combine(Application.streamingAssetsPath, path);
         }
 
-        private static bool IsUrl(string path)
+        private static bool IsStreamingAssetsUrl()
         {
-            return path.Contains("://");
-        }
-
-        private static byte[] Download(string url)
-        {
-            var request = UnityWebRequest.Get(url);
-            request.SendWebRequest();
-            while (!request.isDone)
-            {
-            }
-
-            return request.downloadHandler.data;
+            return Application.streamingAssetsPath.Contains("://");
         }
     }
 }
