@@ -48,13 +48,18 @@ namespace Example
             return new Cv.Size(g.Width + 2 * Margin, g.Height + 2 * Margin);
         }
 
-        /// <summary>Writes count frames to folder/front and folder/angle; isStripeMoved: a genuine sign.</summary>
-        public static void Write(string folder, bool isStripeMoved, int count = 6)
+        /// <summary>
+        /// Writes 6 frames to folder/front and folder/angle; isStripeMoved: a genuine sign. place: the
+        /// sign alone on plain paper, its top-left there, PixelsPerUnit a unit; else each frame places and sizes it.
+        /// </summary>
+        public static void Write(string folder, bool isStripeMoved, Cv.Point2d? place = null)
         {
-            for (var i = 0; i < count; i++)
+            for (var i = 0; i < 6; i++)
             {
-                CameraFrames.Save(Path.Combine(folder, "front"), i, DrawFrame(false, FrontStripe, i));
-                CameraFrames.Save(Path.Combine(folder, "angle"), i, DrawFrame(true, isStripeMoved ? MovedStripe : FrontStripe, i));
+                Cv.Mat Frame(bool isAngle, double stripe) =>
+                    place == null ? DrawFrame(isAngle, stripe, i) : DrawFrame(isAngle, stripe, place.Value, PixelsPerUnit);
+                CameraFrames.Save(Path.Combine(folder, "front"), i, Frame(false, FrontStripe));
+                CameraFrames.Save(Path.Combine(folder, "angle"), i, Frame(true, isStripeMoved ? MovedStripe : FrontStripe));
             }
         }
 
@@ -75,6 +80,14 @@ namespace Example
             DrawSign(frame, isAngle ? Angle : Front, stripe, 480 + random.Next(-20, 20), 250 + random.Next(-20, 20),
                 PixelsPerUnit + random.NextDouble() * 0.3);
 
+            return frame;
+        }
+
+        /// <summary>A BGR frame of the sign alone on plain paper, its top-left at place, unit pixels a sign unit.</summary>
+        public static Cv.Mat DrawFrame(bool isAngle, double stripe, Cv.Point2d place, double unit)
+        {
+            var frame = new Cv.Mat(CameraFrames.Height, CameraFrames.Width, Cv.MatType.CV_8UC3, Paper);
+            DrawSign(frame, isAngle ? Angle : Front, stripe, place.X, place.Y, unit);
             return frame;
         }
 

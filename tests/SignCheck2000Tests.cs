@@ -10,7 +10,7 @@ using Vuforia;
 using Xunit;
 using Cv = OpenCvSharp;
 
-/// <summary>Drawn frames of a genuine (stripe moves) and a copied (stripe stays) sign, made once.</summary>
+/// <summary>Drawn frames of a genuine (stripe moves) and a copied (stripe stays) sign, and of the copy alone on plain paper at 300,200, 4 px a unit, made once.</summary>
 public sealed class SignCheck2000FramesFixture : IDisposable
 {
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "signcheck2000-" + Guid.NewGuid().ToString("N"));
@@ -19,6 +19,7 @@ public sealed class SignCheck2000FramesFixture : IDisposable
     {
         SignCheck2000Frames.Write(Path.Combine(Folder, "accept"), true);
         SignCheck2000Frames.Write(Path.Combine(Folder, "notaccept"), false);
+        SignCheck2000Frames.Write(Path.Combine(Folder, "notaccept-at-300-200"), false, new Cv.Point2d(300, 200));
     }
 
     public void Dispose()
@@ -51,6 +52,7 @@ public class SignCheck2000Tests : IClassFixture<SignCheck2000FramesFixture>, IDi
     [InlineData("accept", "Accept", false)]
     [InlineData("notaccept", "NotAccept", false)]
     [InlineData("accept", "Accept", true)]
+    [InlineData("notaccept-at-300-200", "NotAccept", false)]
     public void Screen_AcceptsAStripeThatMovesWhenTiltedAndRejectsOneThatStays(string frames, string expected, bool isWebcam)
     {
         var view = SignCheckScene.Build("2000", 30, isWebcam);

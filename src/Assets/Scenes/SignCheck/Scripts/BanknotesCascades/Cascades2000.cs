@@ -35,7 +35,8 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
         /// <summary>
         /// The window is the sign in Rub2000Scanner's units with 4 units of paper round it;
         /// InsideRect is the sign itself. The search runs on the frame blurred against camera noise
-        /// and shrunk to 0.35, at the scale steps the cascade files were made for.
+        /// and shrunk to 0.35, at the scale steps the cascade files were made for. Grouping is off:
+        /// HogRunnable keeps the best hit, which a template detector places best.
         /// </summary>
         private static HogCascade Get2000HogCascade(string name, string cascadePath, int signWidth, int signHeight)
         {
@@ -49,6 +50,7 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
                 Scale = 0.35,
                 HogScale = 1.07,
                 Hit = 0,
+                FinalThreshold = 0,
                 BlurSize = new Size(5, 5)
             };
         }
