@@ -11,10 +11,12 @@ public static class AndroidPermissionHelper {
     public static int GetSDKLevel()
     {
         // SDK_INT is the API level of the running system.
-        AndroidJavaClass version = new AndroidJavaClass("android.os.Build$VERSION");
-        int sdkInt = version.GetStatic<int>("SDK_INT");
+        using (AndroidJavaClass version = new AndroidJavaClass("android.os.Build$VERSION"))
+        {
+            int sdkInt = version.GetStatic<int>("SDK_INT");
 
-        return sdkInt;
+            return sdkInt;
+        }
     }
 
     public static bool IsAndroidMOrLater()

@@ -109,7 +109,7 @@ public class AutoDetectLoadController : MonoBehaviour
             filesPermissionResult = permissionState;
         }
 
-        if (cameraPermissionResult == PermissionState.NULL || filesPermissionResult == PermissionState.NULL)
+        if (cameraPermissionResult == null || filesPermissionResult == null)
         {
             return; // result есть не по обоим разрешениям - выходим
         }

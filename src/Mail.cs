@@ -25,7 +25,7 @@ public class Mail : MonoBehaviour {
   public static void EmailUs(string email, string subject, string text) {
     string escapedText = MyEscapeURL(text);
     Application.OpenURL("mailto:" + email + "?subject=" +
-                        subject + "&body=" + escapedText);
+                        MyEscapeURL(subject) + "&body=" + escapedText);
   }
 
   private static string MyEscapeURL (string url) {

@@ -923,7 +923,7 @@ public class SignInfoScreen : MonoBehaviour
             var rawImage = buttonDescription.transform.Find("RawImage").GetComponent<RawImage>();
             var text = buttonDescription.transform.Find("Text [lbl]").GetComponent<Text>();
 
-            text.color = rawImage.color = new Color(0f, 255, 234, 255);
+            text.color = rawImage.color = new Color(0f, 255 / 255f, 234 / 255f, 255 / 255f);
         }
     }
 
@@ -946,7 +946,7 @@ public class SignInfoScreen : MonoBehaviour
         var rawImage = buttonAction.transform.Find("RawImage").GetComponent<RawImage>();
         var text = buttonAction.transform.Find("Text [lbl]").GetComponent<Text>();
 
-        text.color = rawImage.color = new Color(0f, 255, 234, 255);
+        text.color = rawImage.color = new Color(0f, 255 / 255f, 234 / 255f, 255 / 255f);
 
         // Incline signs are demonstrated by tilting, which would otherwise rotate the screen.
         // Autorotation is locked until DeActivateAction.

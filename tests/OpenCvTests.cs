@@ -67,7 +67,8 @@ public class OpenCvTests
     {
         // R 200, G 100, B 50. Y = .299R + .587G + .114B = 124.2; HSV: hue 60°*(G-B)/(R-B) = 20° -> 10,
         // S = 150/200*255 = 191; XYZ: X = .4125R + .3576G + .1804B = 127.3, Y 117.7, Z = .0193R + .1192G
-        // + .9502B = 63.3; Cr = .713(R-Y) + 128 = 182.0, Cb = .564(B-Y) + 128 = 86.2.
+        // + .9502B = 63.3; Cr = .713(R-Y) + 128 = 182.0, Cb = .564(B-Y) + 128 = 86.2; Lab L* 53.6, a* 36.3,
+        // b* 45.4: 53.6 * 255/100 = 137, 128 + 36 = 164, 128 + 45 = 173.
         var expected = new Dictionary<Filter, double>
         {
             [Filter.None] = 124, [Filter.Gray] = 124,
@@ -75,7 +76,8 @@ public class OpenCvTests
             [Filter.HSV_H] = 10, [Filter.HSV_S] = 191, [Filter.HSV_V] = 200,
             [Filter.XYZ_X] = 127, [Filter.XYZ_Y] = 118, [Filter.XYZ_Z] = 63,
             [Filter.YUV_Y] = 124,
-            [Filter.YCrCb_Y] = 124, [Filter.YCrCb_Cr] = 182, [Filter.YCrCb_Cb] = 86
+            [Filter.YCrCb_Y] = 124, [Filter.YCrCb_Cr] = 182, [Filter.YCrCb_Cb] = 86,
+            [Filter.LAB_L] = 137, [Filter.LAB_A] = 164, [Filter.LAB_B] = 173
         };
         using (var rgb = new OpenCVForUnity.Mat(2, 3, CvType.CV_8UC3, new Scalar(200, 100, 50)))
         {

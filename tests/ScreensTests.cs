@@ -296,14 +296,14 @@ public class ScreensTests : IDisposable
     }
 
     [Fact]
-    public void Mail_PluginGetsTheCaptionLastAndTheLinkEscapesTheBody()
+    public void Mail_PluginGetsTheCaptionLastAndTheLinkEscapesSubjectAndBody()
     {
         Mail.SendMail("Caption", "a@b.example", "Q", "Hi there");
-        Mail.EmailUs("a@b.example", "Q", "1 + 1");
+        Mail.EmailUs("a@b.example", "Q & A #1", "1 + 1");
         Mail.EmailUs("a@b.example", "Q", string.Empty);
 
         Assert.Contains(AndroidDevice.Calls, c => c.Contains("com.mycompany.mail.Plugin") && c.Contains("\"Hi there\", \"Caption\")"));
-        Assert.Equal("mailto:a@b.example?subject=Q&body=1%20%2b%201", Application.OpenedUrls[Application.OpenedUrls.Count - 2]);
+        Assert.Equal("mailto:a@b.example?subject=Q%20%26%20A%20%231&body=1%20%2b%201", Application.OpenedUrls[Application.OpenedUrls.Count - 2]);
         Assert.Equal("mailto:a@b.example?subject=Q&body=", Application.OpenedUrls.Last());
     }
 

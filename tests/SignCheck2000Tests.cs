@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Assets.Scenes.SignCheck.Scripts;
 using Assets.Scenes.SignCheck.Scripts.BanknotesCascades;
+using Assets.Scenes.SignCheck.Scripts.Cascades;
 using Example;
 using OpenCVForUnity;
 using UnityEngine;
@@ -156,6 +157,23 @@ public class SignCheck2000Tests : IClassFixture<SignCheck2000FramesFixture>, IDi
         rule.FrontCascade.ExtremumPos = 0.75;
         rule.AngleCascade.ExtremumPos = 0.75 - rule.PositiveEpsilon;
         Assert.Equal(SignCheckResult.Accept, rule.GetSignCheckResult());
+    }
+
+    [Fact]
+    public void ExtremumFinder_FindsNoExtremumWhereEveryRowSumIsZero()
+    {
+        // An all-black sign, and a function that reads no channel (every value 0).
+        using (var black = new Mat(40, 60, CvType.CV_8UC3, new Scalar(0, 0, 0)))
+        {
+            Assert.True(ExtremumFinder.GetVerticalExtrPosFromTop(black, new Size(60, 40)) < 0);
+
+            var cascade = new HogCascade { ExtremumFindFunction = ExtremumFindFunction.LAB_L_Value };
+            var rule = new ExtremumChangesCascade { ObjectSize = new Size(60, 40) };
+            using (var sign = new Mat(40, 60, CvType.CV_8UC3, new Scalar(200, 100, 50)))
+            {
+                Assert.Equal(-100, ExtremumFinder.GetVerticalExtremum(cascade, sign, rule));
+            }
+        }
     }
 
     /// <summary>

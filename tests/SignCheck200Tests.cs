@@ -20,6 +20,11 @@ public class SignCheck200Tests
 {
     private static string RunScreen(bool isHueShift, double[] reverceLight = null, double[][] normalNumbers = null)
     {
+        return RunScreen(isHueShift, out _, reverceLight, normalNumbers);
+    }
+
+    private static string RunScreen(bool isHueShift, out SignCheckScene.View view, double[] reverceLight = null, double[][] normalNumbers = null)
+    {
         var folder = Path.Combine(Path.GetTempPath(), "signcheck200-" + Guid.NewGuid().ToString("N"));
         // The culture of the app's first language, whose decimal comma the cascade files must not meet.
         var culture = CultureInfo.CurrentCulture;
@@ -28,7 +33,7 @@ public class SignCheck200Tests
         {
             SignCheck200Frames.Write(folder, isHueShift, reverceLight, normalNumbers);
             Host.Errors.Clear();
-            var view = SignCheckScene.Build("200", 30);
+            view = SignCheckScene.Build("200", 30);
             var result = SignCheckScene.Check(view, folder, new string[0]);
             Assert.Empty(Host.Errors);
             return result;
@@ -46,7 +51,21 @@ public class SignCheck200Tests
     [InlineData(false, "NotAccept")]
     public void Screen_AcceptsNumbersWhoseHuesShiftBetweenTheViewsAndRejectsKeptHues(bool isHueShift, string expected)
     {
-        Assert.Equal(expected, RunScreen(isHueShift));
+        Assert.Equal(expected, RunScreen(isHueShift, out var view));
+
+        // The numbers are read unblurred (the cascade's blur must not reach the frame), and the kept
+        // sign area is the hit at the frame's scale, not at the cascade's half scale.
+        var rules = view.SignCheck.AveredgeColorChangesCascade;
+        for (var i = 0; i < 3; i++)
+        {
+            var avColor = rules.ReverceCascade.AveredgeColors[i].AvColor;
+            AssertColor((isHueShift ? SignCheck200Frames.ShiftedNumbers : SignCheck200Frames.NormalNumbers)[i],
+                new[] { avColor.R, avColor.G, avColor.B });
+        }
+
+        var window = SignCheck200Frames.WindowSize(false);
+        Assert.Equal(window.Width * SignCheck200Frames.PixelsPerUnit, rules.NormalCascade.FindedMat.cols());
+        Assert.Equal(window.Height * SignCheck200Frames.PixelsPerUnit, rules.NormalCascade.FindedMat.rows());
     }
 
     [Fact]
@@ -154,6 +173,21 @@ public class SignCheck200Tests
                     ? Rub200NumbersFinder.GetNumbersRectsForRevercePosition(area)
                     : Rub200NumbersFinder.GetNumbersRectsForNormalPosition(area));
             }
+        }
+    }
+
+    [Fact]
+    public void ColourRules_ABackgroundWithoutAChannelStillGivesNumberColours()
+    {
+        // A pure red reversed background, turned to the normal view's bluish one: G and B have no ratio.
+        var normalBackground = Rgb(SignCheck200Frames.Shape);
+        var reverceBackground = new RGB { R = 255, G = 0, B = 0 };
+        var cfs = LpyColors.GetRgCfs(normalBackground, reverceBackground);
+
+        foreach (var color in new[] { reverceBackground, Rgb(SignCheck200Frames.NormalNumbers[2]) })
+        {
+            var scaled = LpyColors.GetScaledRgb(cfs, color);
+            Assert.All(new[] { scaled.R, scaled.G, scaled.B }, c => Assert.InRange(c, 0, 255));
         }
     }
 

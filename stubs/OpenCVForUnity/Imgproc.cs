@@ -21,7 +21,6 @@ namespace OpenCVForUnity
 
     public static class Imgproc
     {
-        public const int COLOR_BGR2Lab = (int)Codes.BGR2Lab;
         public const int COLOR_GRAY2RGB = (int)Codes.GRAY2RGB;
         public const int COLOR_Lab2RGB = (int)Codes.Lab2RGB;
         public const int COLOR_RGB2BGR = (int)Codes.RGB2BGR;

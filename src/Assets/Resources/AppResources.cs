@@ -6,9 +6,9 @@ namespace Assets.Resources
     public static class AppResources
     {
         //Цвета кнопок + выделение
-        public static Color ButtonColor = new Color(0, 146, 171);
-        public static Color PressedButtonColor = new Color(0, 146, 171, 30);
-        public static Color SelectedButtonColor = new Color(0, 146, 171, 30);
+        public static Color ButtonColor = new Color(0, 146 / 255f, 171 / 255f);
+        public static Color PressedButtonColor = new Color(0, 146 / 255f, 171 / 255f, 30 / 255f);
+        public static Color SelectedButtonColor = new Color(0, 146 / 255f, 171 / 255f, 30 / 255f);
 
         //Цвета знаков для интерфейса
         public static Color GreenColor = new Color(39 / 255f, 174 / 255f, 97 / 255f);

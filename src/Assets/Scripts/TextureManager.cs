@@ -26,7 +26,7 @@ namespace Assets.Scripts
             imagePath = GetImagePath(imagePath);
 
             // ПРи использовании ресурсов шейдеры отображаются некорректно (для Handbook)
-            int dotIndex = imagePath.IndexOf('.');
+            int dotIndex = imagePath.LastIndexOf('.');
             string tPath = imagePath.Substring(0, dotIndex);
             object texObject = UnityEngine.Resources.Load(tPath);
 

@@ -128,9 +128,9 @@ namespace Assets.Scenes.SignCheck.Scripts
                     }
                 }
 
-                // With a darkest row sum of 0 the ratio is infinite or NaN; NaN fails this test,
-                // so such a frame is not rejected here.
-                if ((maxValue / minValue) < difrenceBetweenColors)
+                // With a darkest row sum of 0 the ratio is infinite, or NaN when every row is 0;
+                // a NaN ratio is rejected too.
+                if (!((maxValue / minValue) >= difrenceBetweenColors))
                 {
                     return -100;
                 }
@@ -224,7 +224,8 @@ namespace Assets.Scenes.SignCheck.Scripts
                 }
             }
 
-            if ((maxValue / minValue) < difrenceBetweenColors)
+            // A NaN ratio (every row sum 0) is rejected too.
+            if (!((maxValue / minValue) >= difrenceBetweenColors))
             {
                 return -100;
             }
@@ -241,8 +242,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                     maxIndexes.Add(i);
                 }
             }
-            // An empty list would divide 0 by 0 and make Convert.ToInt32 throw on NaN; the
-            // brightest row normally keeps it non-empty.
+            // The brightest row lies above the threshold whenever the rows differ.
             int avIndex = Convert.ToInt32((double)maxIndexes.Sum(item => item) / (double)maxIndexes.Count);
             index = avIndex;
 

@@ -150,9 +150,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                 case Filter.LAB_L:
                     {
                         Mat labMat = new Mat();
-                        // Lab cases convert as BGR while the other cases use RGB, so for RGB input
-                        // the red and blue channels are swapped before the Lab conversion.
-                        Imgproc.cvtColor(rgbaMat, labMat, Imgproc.COLOR_BGR2Lab);
+                        Imgproc.cvtColor(rgbaMat, labMat, Imgproc.COLOR_RGB2Lab);
 
                         List<Mat> labList = new List<Mat>();
                         Core.split(labMat, labList);
@@ -171,7 +169,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                 case Filter.LAB_A:
                     {
                         Mat labMat = new Mat();
-                        Imgproc.cvtColor(rgbaMat, labMat, Imgproc.COLOR_BGR2Lab);
+                        Imgproc.cvtColor(rgbaMat, labMat, Imgproc.COLOR_RGB2Lab);
 
                         List<Mat> labList = new List<Mat>();
                         Core.split(labMat, labList);
@@ -190,7 +188,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                 case Filter.LAB_B:
                     {
                         Mat labMat = new Mat();
-                        Imgproc.cvtColor(rgbaMat, labMat, Imgproc.COLOR_BGR2Lab);
+                        Imgproc.cvtColor(rgbaMat, labMat, Imgproc.COLOR_RGB2Lab);
 
                         List<Mat> labList = new List<Mat>();
                         Core.split(labMat, labList);

@@ -115,10 +115,10 @@ namespace Assets.Scenes.SignCheck.Scripts
 
             RGB convertedRgb = LpyColors.ConvertLPYToRGB(convertedLpy);
 
-            // An input channel of 0 makes the ratio infinite or NaN.
-            var rCf = convertedRgb.R / inputRgb.R;
-            var gCf = convertedRgb.G / inputRgb.G;
-            var bCf = convertedRgb.B / inputRgb.B;
+            // An input channel of 0 has no ratio; that channel is kept as it is (1).
+            var rCf = inputRgb.R > 0 ? convertedRgb.R / inputRgb.R : 1;
+            var gCf = inputRgb.G > 0 ? convertedRgb.G / inputRgb.G : 1;
+            var bCf = inputRgb.B > 0 ? convertedRgb.B / inputRgb.B : 1;
 
             RGB cfRgb = new RGB
             {

@@ -385,7 +385,7 @@ namespace Assets.Scenes.SignCheck.Scripts
 
             var hogSvmDetectors = new List<float>();
 
-            var cascadeSplit = cascadeText.Split(' ');
+            var cascadeSplit = cascadeText.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
             foreach (var cascadeW in cascadeSplit)
             {
                 var conv = Convert.ToDouble(cascadeW, CultureInfo.InvariantCulture);
@@ -414,10 +414,12 @@ namespace Assets.Scenes.SignCheck.Scripts
         /// </summary>
         public void OnWebCamTextureToMatHelperDisposed()
         {
+            RgbaMatMutex.WaitOne();
             if (RgbaMat != null && !RgbaMat.IsDisposed)
             {
                 RgbaMat.Dispose();
             }
+            RgbaMatMutex.ReleaseMutex();
 
             isPlay = false;
         }
@@ -1299,7 +1301,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                 lastTime = DetectStartTime;
             }
 
-            if ((DateTime.Now - lastTime.Value).Seconds > WaitTimeBeforeStop)
+            if ((DateTime.Now - lastTime.Value).TotalSeconds > WaitTimeBeforeStop)
             {
                 UpdateSignCheckResultToNotComplete();
             }

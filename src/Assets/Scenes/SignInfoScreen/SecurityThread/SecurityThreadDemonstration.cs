@@ -168,11 +168,9 @@ namespace Assets.Scenes.SignInfoScreen.SecurityThread {
 
             var set2transform = Set2RawImage.transform;
 
-            // Set2 divides the X tilt by MaxAngleY, not MaxAngleX, so its travel follows the Y
-            // limit.
             var set2PosY = xNormAngle >= 0
-                ? yPos2 - yMin2*Math.Abs(xNormAngle/yMaxAngle)
-                : yPos2 + yMax2*Math.Abs(xNormAngle/yMaxAngle);
+                ? yPos2 - yMin2*Math.Abs(xNormAngle/xMaxAngle)
+                : yPos2 + yMax2*Math.Abs(xNormAngle/xMaxAngle);
 
             set2transform.localPosition = new Vector3(
                 xPos2,

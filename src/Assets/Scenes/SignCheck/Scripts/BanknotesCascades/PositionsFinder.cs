@@ -82,9 +82,9 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
         }
 
         /// <summary>
-        /// The sign's span in a strip of the LAB_B filter, where the sign is brighter: the first and
-        /// last column mean above the midpoint of the darkest and brightest. Left = Right = 0 without
-        /// contrast; Row is the caller's.
+        /// The sign's span in a strip of the LAB_B filter, where the bluish sign is darker than the
+        /// yellowish note: the first and last column mean below the midpoint of the darkest and
+        /// brightest. Left = Right = 0 without contrast; Row is the caller's.
         /// </summary>
         public static LeftRihtPos GetLeftRihtPosForInverceRow(Mat rowMat)
         {
@@ -104,8 +104,8 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
             }
 
             var threshold = (columns.Max() + columns.Min()) / 2;
-            result.Left = Array.FindIndex(columns, value => value > threshold);
-            result.Right = Array.FindLastIndex(columns, value => value > threshold);
+            result.Left = Array.FindIndex(columns, value => value < threshold);
+            result.Right = Array.FindLastIndex(columns, value => value < threshold);
             return result;
         }
     }

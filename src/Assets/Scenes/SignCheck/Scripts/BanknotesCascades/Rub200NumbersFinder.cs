@@ -41,16 +41,17 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
             LeftRihtPos botomLeftRihtPos = GetLeftRihtPosForRow(newMat, topRow + offsetAdd, st2, newMat.cols());
             // This is the width near the top divided by the width near the bottom. Normal position
             // accepts 0.8 to 1.0, so the top may not be wider than the bottom. A zero width at the
-            // bottom row gives infinity or NaN, and the range check then rejects it.
+            // bottom row gives infinity, or NaN with both zero, and the range check rejects both.
             var topBottomRatio = Convert.ToDouble(botomLeftRihtPos.Width) / Convert.ToDouble(topLeftRihtPos.Width);
             // The resized height is divided by the measured vertical span. The 1.5 to 2.2 band
             // rejects spans that are too short or too long for this note.
             var heightWidthRatio = 
                 Convert.ToDouble(newMat.height()) 
                 / Convert.ToDouble(topLeftRihtPos.Row - botomLeftRihtPos.Row);
-            if (topBottomRatio < 0.8 || (
+            if (double.IsNaN(topBottomRatio) || topBottomRatio < 0.8 || (
                 heightWidthRatio > 2.2 || topBottomRatio > 1 || heightWidthRatio < 1.5))
             {
+                newMat.Dispose();
                 return null;
             }
             // Arguments are passed as (upper, lower) so that height = lower.Row - upper.Row comes
@@ -63,7 +64,6 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
             var normalBgRects = GetNormalBgRects(botomLeftRihtPos, topLeftRihtPos);
             var normalBgRectsScaled = PositionsFinder.ScaleRects(normalBgRects, inputMat, newMat);
 
-            // newMat is disposed only on success. The early null return leaves it undisposed.
             newMat.Dispose();
             var ret = new Rub200NumbersFinderResult() {
                 NumberRects = normalNumberRectsScaled,
@@ -99,9 +99,10 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
                 / Convert.ToDouble(botomLeftRihtPos.Row - topLeftRihtPos.Row);
             Console.WriteLine("w="+ topBottomRatio+ "h=" +
                 heightWidthRatio);
-            if (topBottomRatio < 1 || (
+            if (double.IsNaN(topBottomRatio) || topBottomRatio < 1 || (
                 heightWidthRatio > 2 || topBottomRatio > 1.3 || heightWidthRatio < 1.4))
             {
+                newMat.Dispose();
                 return null;
             }
             // The arguments are already in (upper, lower) order here, unlike the normal path.
@@ -596,7 +597,7 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
                 for (int row = lines.Count - 3; row >= 2; row--)
                 {
                     var r2 = lines[row - 2].Right - lines[row - 2].Left;
-                    var r1 = lines[row - 2].Right - lines[row - 2].Left;
+                    var r1 = lines[row - 1].Right - lines[row - 1].Left;
                     var nL = lines[row].Right - lines[row].Left;
                     var l1 = lines[row + 1].Right - lines[row + 1].Left;
                     var l2 = lines[row + 2].Right - lines[row + 2].Left;
@@ -673,7 +674,7 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
             for (int row = 2; row < lines.Count - 2; row++)
             {
                 var r2 = lines[row - 2].Right - lines[row - 2].Left;
-                var r1 = lines[row - 2].Right - lines[row - 2].Left;
+                var r1 = lines[row - 1].Right - lines[row - 1].Left;
                 var nL = lines[row].Right - lines[row].Left;
                 var l1 = lines[row + 1].Right - lines[row + 1].Left;
                 var l2 = lines[row + 2].Right - lines[row + 2].Left;

@@ -28,6 +28,10 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
         /// Sign check object
         /// </summary>
         private SignCheck signCheck;
+        /// <summary>
+        /// The worker thread last started.
+        /// </summary>
+        private Thread thread;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Assets.Scenes.SignCheck.Scripts.Cascades.HogRunnable"/> class.
@@ -41,8 +45,8 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
 
             // The thread starts here in the constructor, so detector and signCheck must be
             // assigned before it.
-            Thread t = new Thread(HogRunnableThread);
-            t.Start();
+            thread = new Thread(HogRunnableThread);
+            thread.Start();
         }
 
         /// <summary>
@@ -50,12 +54,14 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
         /// </summary>
         public void RePlay()
         {
+            // Ends the previous worker and waits for its pass, so two loops never run against the
+            // same cascades.
+            IsPlay = false;
+            thread.Join();
             IsPlay = true;
 
-            // Starts a new worker thread; if the previous one has not ended yet, two loops run
-            // against the same cascades.
-            Thread t = new Thread(HogRunnableThread);
-            t.Start();
+            thread = new Thread(HogRunnableThread);
+            thread.Start();
         }
 
         /// <summary>
@@ -301,10 +307,13 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             Mat locGrayMat = new Mat(locRgbaMat, fieldRect);
             Mat originalMat = locGrayMat.clone();
 
-            //blur image
+            //blur image into a copy: the view's pixels are the frame's, which later searches read
             if (hogCascade.BlurSize != null)
             {
-                Imgproc.blur(locGrayMat, locGrayMat, hogCascade.BlurSize);
+                Mat blurredMat = new Mat();
+                Imgproc.blur(locGrayMat, blurredMat, hogCascade.BlurSize);
+                locGrayMat.Dispose();
+                locGrayMat = blurredMat;
             }
 
             //scale image from fieldRect (original image) to cascade scale size
@@ -339,6 +348,8 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             // With no weights, the weight list is empty. Later filters test the weight count, not
             // the rect count.
             List<double> listWeights = weights.total() > 0 ? weights.toList() : new List<double>();
+            foundLocations.Dispose();
+            weights.Dispose();
             
             // Size filtering only applies to nested cascades, which pass a preferred size as a
             // fraction of the search region.
@@ -421,7 +432,14 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                 // FindedMat is replaced under its mutex and the old matrix is disposed, so readers
                 // must hold the same mutex while they use it.
                 hogCascade.FindedMatMutex.WaitOne();
-                Mat locMat = new Mat(originalMat, locationsList[0]);
+                // The hit is in scaled coordinates; originalMat is unscaled, and rounding may pass
+                // its edge by a pixel.
+                Rect scaledRect = locationsList[0];
+                int unscaledX = Convert.ToInt32(scaledRect.x / hogCascade.Scale);
+                int unscaledY = Convert.ToInt32(scaledRect.y / hogCascade.Scale);
+                Mat locMat = new Mat(originalMat, new Rect(unscaledX, unscaledY,
+                    Math.Min(Convert.ToInt32(scaledRect.width / hogCascade.Scale), originalMat.cols() - unscaledX),
+                    Math.Min(Convert.ToInt32(scaledRect.height / hogCascade.Scale), originalMat.rows() - unscaledY)));
 
                 if (hogCascade.FindedMat != null) {
                     hogCascade.FindedMat.Dispose();
