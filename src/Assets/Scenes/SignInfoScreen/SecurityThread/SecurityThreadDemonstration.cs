@@ -147,7 +147,6 @@ namespace Assets.Scenes.SignInfoScreen.SecurityThread {
             var set1transform = Set1RawImage.transform;
 
             var xMaxAngle = BanknoteTransformer.MaxAngleX;
-            var yMaxAngle = BanknoteTransformer.MaxAngleY;
 
             var set1PosY = xNormAngle >= 0
                 ? yPos + yMax*Math.Abs(xNormAngle/xMaxAngle)
