@@ -1379,6 +1379,9 @@ namespace Assets.Scenes.SignCheck.Scripts
 
             if (CurrentBanknotePosition == BanknotePositions.FrontBanknote)
             {
+                VuforiaImageMutex.WaitOne();
+                VuforiaImage = null;
+                VuforiaImageMutex.ReleaseMutex();
                 CurrentBanknotePosition = BanknotePositions.AngleBanknote;
             }
             else
