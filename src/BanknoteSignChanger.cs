@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,14 +7,14 @@ using UnityEngine;
 public class BanknoteSignChanger : MonoBehaviour {
     public Canvas SignPicture;
 
-    public Nullable<Vector3> LastPosition;
-    public Nullable<Vector3> NewPosition;
+    public Vector3? LastPosition;
+    public Vector3? NewPosition;
 
-    public Nullable<Vector2> LastPivot;
-    public Nullable<Vector2> NewPivot;
+    public Vector2? LastPivot;
+    public Vector2? NewPivot;
 
-    public Nullable<Quaternion> LastRotation;
-    public Nullable<Quaternion> NewRotation;
+    public Quaternion? LastRotation;
+    public Quaternion? NewRotation;
 
     public float MoveValue;
     public bool IsMove;
@@ -35,12 +34,12 @@ public class BanknoteSignChanger : MonoBehaviour {
         if (this.LastPivot != null && this.NewPivot != null)
         {
             var newPivotValue = this.NewPivot.Value;
-            var changerScript = this.SignPicture.GetComponent<BanknoteTransformer>();
+            var banknoteTransformer = this.SignPicture.GetComponent<BanknoteTransformer>();
             // While BanknoteTransformer moves by X, its TargetPivot.x replaces the end pivot x, so
             // the blend heads towards the stored target.
-            if (changerScript.IsMoveByX)
+            if (banknoteTransformer.IsMoveByX)
             {
-                newPivotValue.x = changerScript.TargetPivot.x;
+                newPivotValue.x = banknoteTransformer.TargetPivot.x;
             }
 
 

@@ -50,19 +50,19 @@ public class LoupeScript : MonoBehaviour
 
             // Losing the touch ends the drag; a new OnPointerDown is needed before dragging
             // resumes.
-            var touches = TouchManager.GetOneTouch();
+            var touch = TouchManager.GetOneTouch();
 
-            if (!touches.HasValue)
+            if (!touch.HasValue)
             {
                 isMove = false;
                 return;
             }
 
-            var posX = touches.Value.deltaPosition.x;
-            var posY = touches.Value.deltaPosition.y;
+            var deltaX = touch.Value.deltaPosition.x;
+            var deltaY = touch.Value.deltaPosition.y;
 
             var pos0 = CanvasLoupe.transform.TransformPoint(Vector3.zero);
-            var pos1 = CanvasLoupe.transform.TransformPoint(new Vector3(posX, posY, 0));
+            var pos1 = CanvasLoupe.transform.TransformPoint(new Vector3(deltaX, deltaY, 0));
 
             // The touch delta is measured in world units through the loupe's transform, then
             // divided by the picture scale so the loupe tracks the finger at any zoom.
@@ -230,7 +230,7 @@ public class LoupeScript : MonoBehaviour
 
         result = UnityEngine.Random.Range(CoordsBl.y, CoordsTr.y);
 
-        _targetY = (float)result;
+        _targetY = result;
     }
 
     internal void CenterLoupe()

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -55,7 +54,7 @@ public class SignDescriptionPanelController : MonoBehaviour
         // Top padding counts twice for the space above and below the title; the height is capped
         // at the panel height.
         var textSignNameHeight = TextSignName.GetComponent<RectTransform>().rect.height +
-                                 Convert.ToInt32(rectOffset.top*2);
+                                 rectOffset.top*2;
         var objectTextDescriptionHeight = ObjectTextDescription.GetComponent<RectTransform>().rect.height;
 
         if (textSignNameHeight > objectTextDescriptionHeight)

@@ -430,12 +430,7 @@ public class SignInfoScreen : MonoBehaviour
         BanknoteTransformer.StartRotZAngle = rotation;
         var newRotation = new Quaternion() { eulerAngles = new Vector3(0, 0, rotation) };
 
-        var lastQ = SignPictureCanvas.GetComponent<RectTransform>().localRotation;
-
-        var lastRotation =
-            new Quaternion(lastQ.x, SignPictureCanvas.GetComponent<RectTransform>().localRotation.y,
-                SignPictureCanvas.GetComponent<RectTransform>().localRotation.z,
-                SignPictureCanvas.GetComponent<RectTransform>().localRotation.w);
+        var lastRotation = SignPictureCanvas.GetComponent<RectTransform>().localRotation;
 
 
         if (isFirstInit)
@@ -459,11 +454,9 @@ public class SignInfoScreen : MonoBehaviour
             : (_signInfo.sign_max_x + _signInfo.sign_min_x) / 2f;
         // The axes are swapped: the pivot's x comes from the sign's y values. SetBanknoteWindow
         // uses the same swap. Show type 14 takes its pivot from sign_res1 instead.
-        var newPivot = _signInfo.sign_show_type == 14
+        return _signInfo.sign_show_type == 14
             ? _signInfo.sign_res1.GetPivot()
             : new Vector2(y, x);
-
-        return newPivot;
     }
 
     private void ChangeSignPictureCanvasAnimation(string animName, bool isImmediately)
@@ -546,8 +539,7 @@ public class SignInfoScreen : MonoBehaviour
 
     private void InitLoupeSigns()
     {
-        var loadCanvasForLoupe = Instantiate(Resources.Load("Prefabs/Sign/Canvas [Loupe]"), _banknoteElements);
-        var canvasForLoupe = (GameObject)loadCanvasForLoupe;
+        var canvasForLoupe = (GameObject)Instantiate(Resources.Load("Prefabs/Sign/Canvas [Loupe]"), _banknoteElements);
         canvasForLoupe.transform.SetParent(_banknoteElements, false);        
 
 
@@ -570,7 +562,7 @@ public class SignInfoScreen : MonoBehaviour
         rawImageBanknote.GetComponent<RawImage>().texture = TextureManager.GetTexture(_bnkImage.ImagePath);
 
         // Show type 5 signs add their high-resolution images on top of the magnified note.
-        var signsFor2DpiPrint = _allBanknoteSigns.Where(o => o.sign_show_type == 5 && o.sign_show_type != null);
+        var signsFor2DpiPrint = _allBanknoteSigns.Where(o => o.sign_show_type == 5);
         foreach (var sign in signsFor2DpiPrint)
         {
             var notNullSignResources = sign.NotNullSignResources;
@@ -589,7 +581,7 @@ public class SignInfoScreen : MonoBehaviour
     private void InitKippSigns()
     {
         // Show type 6. res1 fills the Y image and res2 fills the X image.
-        var signsKipp = _allBanknoteSigns.Where(o => o.sign_show_type == 6 && o.sign_show_type != null);
+        var signsKipp = _allBanknoteSigns.Where(o => o.sign_show_type == 6);
         foreach (var sign in signsKipp)
         {
             var kippImageItemPrefab = (GameObject)Instantiate(Resources.Load("Prefabs/Sign/KippSign"),
@@ -614,8 +606,8 @@ public class SignInfoScreen : MonoBehaviour
 
     private void InitOviSigns()
     {
-        var signsKipp = _allBanknoteSigns.Where(o => o.sign_show_type == 7 && o.sign_show_type != null);
-        foreach (var sign in signsKipp)
+        var signsOvi = _allBanknoteSigns.Where(o => o.sign_show_type == 7);
+        foreach (var sign in signsOvi)
         {
             var oviImageItemPrefab = (GameObject)Instantiate(Resources.Load("Prefabs/Sign/OVISign"),
                 _banknoteElements);
@@ -644,12 +636,12 @@ public class SignInfoScreen : MonoBehaviour
                                                                o.sign_show_type == 11);
         foreach (var signSecurityThread in signSecurityThreads)
         {
-            var oviImageItemPrefab =
+            var securityThreadPrefab =
                 (GameObject)Instantiate(Resources.Load("Prefabs/Sign/SecurityThread"), _banknoteElements);
-            oviImageItemPrefab.transform.SetParent(_banknoteElements, false);
+            securityThreadPrefab.transform.SetParent(_banknoteElements, false);
             var banknoteTransformer = SignPictureCanvas.GetComponent<BanknoteTransformer>();
             var securityThreadDemonstration =
-                oviImageItemPrefab.GetComponent<Assets.Scenes.SignInfoScreen.SecurityThread.SecurityThreadDemonstration>();
+                securityThreadPrefab.GetComponent<Assets.Scenes.SignInfoScreen.SecurityThread.SecurityThreadDemonstration>();
 
             securityThreadDemonstration.BanknoteTransformer = banknoteTransformer;
             // The filter guarantees that sign_show_type has a value, so this cast from the
@@ -674,8 +666,8 @@ public class SignInfoScreen : MonoBehaviour
     {
         // Show types 8 and 9. Resources 3, 4 and 5 are read without null checks, so they must all
         // be present.
-        var signsKipp = _allBanknoteSigns.Where(o => o.sign_show_type == 8 || o.sign_show_type == 9);
-        foreach (var sign in signsKipp)
+        var signsOvmi = _allBanknoteSigns.Where(o => o.sign_show_type == 8 || o.sign_show_type == 9);
+        foreach (var sign in signsOvmi)
         {
             var ovmiImageItemPrefab = (GameObject)Instantiate(Resources.Load("Prefabs/Sign/OVMISign"),
                 _banknoteElements);
@@ -991,7 +983,7 @@ public class SignInfoScreen : MonoBehaviour
 
             var isDisabled = PlayerPrefs.GetInt("HelpsDiasbled");
             if (isDisabled != 1)
-                HelpAnimation((SignType)(int)_signInfo.sign_type_id);
+                HelpAnimation((SignType)_signInfo.sign_type_id);
         }
     }
 
@@ -1002,22 +994,18 @@ public class SignInfoScreen : MonoBehaviour
 
     private void BlockAutoRotation()
     {
-        var b = false;
-
-        Screen.autorotateToPortrait = b;
-        Screen.autorotateToPortraitUpsideDown = b;
-        Screen.autorotateToLandscapeRight = b;
-        Screen.autorotateToLandscapeLeft = b;
+        Screen.autorotateToPortrait = false;
+        Screen.autorotateToPortraitUpsideDown = false;
+        Screen.autorotateToLandscapeRight = false;
+        Screen.autorotateToLandscapeLeft = false;
     }
 
     private void UnBlockAutoRotation()
     {
-        var b = true;
-
-        Screen.autorotateToPortrait = b;
-        Screen.autorotateToPortraitUpsideDown = b;
-        Screen.autorotateToLandscapeRight = b;
-        Screen.autorotateToLandscapeLeft = b;
+        Screen.autorotateToPortrait = true;
+        Screen.autorotateToPortraitUpsideDown = true;
+        Screen.autorotateToLandscapeRight = true;
+        Screen.autorotateToLandscapeLeft = true;
 
         // Hands orientation back to the device sensor after the lock.
         Screen.orientation = ScreenOrientation.AutoRotation;

@@ -52,12 +52,12 @@ namespace Assets.Scenes.SignInfoScreen.OVMISign {
             // Outside 2D mode the highlight is pinned on X and only shifts vertically.
             if (SignShowType == SignShowType.OVMI2DMode) {
 
-                GlossyOVMIRawImage.material.SetFloat("_AlphaX", (float)xAlphaAngle);
-                GlossyOVMIRawImage.material.SetFloat("_AlphaY", (float)yAlphaAngle);
+                GlossyOVMIRawImage.material.SetFloat("_AlphaX", xAlphaAngle);
+                GlossyOVMIRawImage.material.SetFloat("_AlphaY", yAlphaAngle);
                 
             } else {
-                GlossyOVMIRawImage.material.SetFloat("_AlphaX", (float)0);
-                GlossyOVMIRawImage.material.SetFloat("_AlphaY", (float)yAlphaAngle);
+                GlossyOVMIRawImage.material.SetFloat("_AlphaX", 0);
+                GlossyOVMIRawImage.material.SetFloat("_AlphaY", yAlphaAngle);
             }
  
         }
