@@ -13,9 +13,7 @@ public static class AndroidPermissionHelper {
         // SDK_INT is the API level of the running system.
         using (AndroidJavaClass version = new AndroidJavaClass("android.os.Build$VERSION"))
         {
-            int sdkInt = version.GetStatic<int>("SDK_INT");
-
-            return sdkInt;
+            return version.GetStatic<int>("SDK_INT");
         }
     }
 
@@ -40,7 +38,7 @@ public static class AndroidPermissionHelper {
             using (AndroidJavaObject settingsIntentObject = new AndroidJavaObject("android.content.Intent", "android.settings.APPLICATION_DETAILS_SETTINGS", uriObj))
             {
                 settingsIntentObject.Call<AndroidJavaObject>("addCategory", "android.intent.category.DEFAULT");
-                settingsIntentObject.Call<AndroidJavaObject>("setFlags", 0x10000000);//268435456);
+                settingsIntentObject.Call<AndroidJavaObject>("setFlags", 0x10000000);
 
                 activity.Call("startActivity", settingsIntentObject);
             }
@@ -56,15 +54,13 @@ public static class AndroidPermissionHelper {
     {
         // A feature with no mapping gives an empty string, which is still passed to
         // hasSystemFeature.
-        string androidCameraConstant = GetAndroidFeatureConstant(feature);
+        string androidFeatureConstant = GetAndroidFeatureConstant(feature);
 
         using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
         using (AndroidJavaObject obj_PackageManager = obj_Activity.Call<AndroidJavaObject>("getPackageManager"))
         {
-            bool result = obj_PackageManager.Call<bool>("hasSystemFeature", androidCameraConstant);
-
-            return result;
+            return obj_PackageManager.Call<bool>("hasSystemFeature", androidFeatureConstant);
         }
 
     }
@@ -131,7 +127,7 @@ public static class AndroidPermissionHelper {
     internal static bool IsPermissionGranted(AndroidPermission permission)
     {
         // if Android version is less than M (23), so it doesn't have a permission system
-        if (IsAndroidMOrLater() == false)
+        if (!IsAndroidMOrLater())
         {
             return true;
         }

@@ -24,10 +24,8 @@ public static class DbConnection
             return _initializeDbConnection;
         }
 
-        string dbPath = string.Empty;
-
         // The database file is expected at the path from AssetPath, which CopyDbToLocal fills.
-        dbPath = AssetPath.GetAndroidFilePath(_dbName);
+        string dbPath = AssetPath.GetAndroidFilePath(_dbName);
 
         string connectionString = "URI=file:" + dbPath;
         var dbConn = new SqliteConnection(connectionString);

@@ -52,13 +52,11 @@ public class ImageTargetPositionChecker : MonoBehaviour {
     /// passes.
     /// </summary>
     private bool CheckRez(Vector3 camPos, Vector3 camRot) {
-        var isEnabled = Math.Abs(this.PosX - camPos.x) < this.PosX_DE &&
-                        Math.Abs(this.PosY - camPos.y) < this.PosY_DE &&
-                        Math.Abs(this.PosZ - camPos.z) < this.PosZ_DE &&
-                        (Math.Abs(this.RotX - camRot.x) < this.RotX_DE || Math.Abs(this.RotX - camRot.x) > (360 - this.RotX_DE)) &&
-                        (Math.Abs(this.RotY - camRot.y) < this.RotY_DE || Math.Abs(this.RotY - camRot.y) > (360 - this.RotY_DE)) &&
-                        (Math.Abs(this.RotZ - camRot.z) < this.RotZ_DE || Math.Abs(this.RotZ - camRot.z) > (360 - this.RotZ_DE));
-
-        return isEnabled;
+        return Math.Abs(this.PosX - camPos.x) < this.PosX_DE &&
+               Math.Abs(this.PosY - camPos.y) < this.PosY_DE &&
+               Math.Abs(this.PosZ - camPos.z) < this.PosZ_DE &&
+               (Math.Abs(this.RotX - camRot.x) < this.RotX_DE || Math.Abs(this.RotX - camRot.x) > (360 - this.RotX_DE)) &&
+               (Math.Abs(this.RotY - camRot.y) < this.RotY_DE || Math.Abs(this.RotY - camRot.y) > (360 - this.RotY_DE)) &&
+               (Math.Abs(this.RotZ - camRot.z) < this.RotZ_DE || Math.Abs(this.RotZ - camRot.z) > (360 - this.RotZ_DE));
     }
 }

@@ -1,18 +1,14 @@
 using UnityEngine;
 
 public class Mail : MonoBehaviour {
-  public Mail() {
-  }
-
   /// <summary>
   /// Passes the mail fields to the Java plugin class, with the caption last in the Java call; works
   /// only on Android.
   /// </summary>
   public static void SendMail(string androidNativeCaption, string email, string subject, string body) {
-    string title = androidNativeCaption;
     // using releases the Java class reference once the call returns.
-    using (var intentClass = new AndroidJavaClass("com.mycompany.mail.Plugin")) {
-      intentClass.CallStatic("sendMail", email, subject, body, title);
+    using (var pluginClass = new AndroidJavaClass("com.mycompany.mail.Plugin")) {
+      pluginClass.CallStatic("sendMail", email, subject, body, androidNativeCaption);
     }
   }
 

@@ -56,7 +56,7 @@ public class RgbToLabConverter : MonoBehaviour
 
         for (int i = 0; i < 3; i++)
         {
-            temp[i] = (double)RgbAdjustment(inputColor[i]);
+            temp[i] = RgbAdjustment(inputColor[i]);
         }
 
         double[] xyz = new double[3];
@@ -75,14 +75,12 @@ public class RgbToLabConverter : MonoBehaviour
         double a = 500.0 * (xyz[0] - xyz[1]);
         double b = 200.0 * (xyz[1] - xyz[2]);
 
-        var result = new Lab()
+        return new Lab()
         {
             L = l,
             A = a,
             B = b,
         };
-
-        return result;
     }
 
     private static double RgbAdjustment(double value)

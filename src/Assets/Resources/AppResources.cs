@@ -115,14 +115,13 @@ namespace Assets.Resources
         /// <summary>
         /// A saved "Language" preference always wins and is cast without a range check, so only
         /// values defined in Language should be stored. With no saved value, an English device gets
-        /// 2 and a Russian or any other device gets 1.
+        /// Eng and a Russian or any other device gets Rus.
         /// </summary>
         public static Language GetCurrentLanguage()
         {
-            Language language = (Language)(PlayerPrefs.HasKey("Language") ? PlayerPrefs.GetInt("Language") :
-                (Application.systemLanguage == SystemLanguage.Russian ? 1 :
-                (Application.systemLanguage == SystemLanguage.English ? 2 : 1)));
-            return language;
+            return PlayerPrefs.HasKey("Language") ? (Language)PlayerPrefs.GetInt("Language") :
+                (Application.systemLanguage == SystemLanguage.Russian ? Language.Rus :
+                (Application.systemLanguage == SystemLanguage.English ? Language.Eng : Language.Rus));
         }
         #endregion
     }

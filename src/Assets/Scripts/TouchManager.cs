@@ -17,9 +17,7 @@ namespace Assets.Scripts
                 return null;
             }
 
-            Touch touch = touches[0];
-
-            return touch;
+            return touches[0];
         }
     }
 }
