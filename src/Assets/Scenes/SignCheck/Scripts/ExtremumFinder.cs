@@ -37,7 +37,7 @@ namespace Assets.Scenes.SignCheck.Scripts
             // The Saturation choice is routed to the Lab "a" search, not to the HSV channel.
             if (cascade.ExtremumFindFunction == ExtremumFindFunction.Saturation)
             {
-                index = Get_LAB_L_Extremum(blurMat);
+                index = Get_LAB_A_Extremum(blurMat);
             }
             else
             {
@@ -76,13 +76,11 @@ namespace Assets.Scenes.SignCheck.Scripts
         /// </summary>
         public static double GetVerticalExtrPosFromTop(Mat signMat, Size preferedSize)
         {
-            int index = -100;
             // 1.01 means the brightest row must exceed the darkest by at least 1% before a band is
             // accepted.
-            index = GetVerticalExtrPosFromTop(signMat, 1.01);
+            int index = GetVerticalExtrPosFromTop(signMat, 1.01);
 
-            double result = index * (preferedSize.height / signMat.rows());
-            return result;
+            return index * (preferedSize.height / signMat.rows());
         }
 
         /// <summary>
@@ -173,15 +171,9 @@ namespace Assets.Scenes.SignCheck.Scripts
                 maxIndexes.Clear();
                 // The list always holds at least the brightest row, because that row is strictly
                 // above the threshold, so the count is never zero here.
-                int avIndex = Convert.ToInt32((double)fixedMaxRowsContinuityIndexes.Sum(item => item) / (double)fixedMaxRowsContinuityIndexes.Count);
-                index = avIndex;
-
-                return index;
+                return Convert.ToInt32((double)fixedMaxRowsContinuityIndexes.Sum(item => item) / (double)fixedMaxRowsContinuityIndexes.Count);
             }
         }
-
-        private static Func<int, int> cv;
-        private static Func<int, int> cw;
 
         /// <summary>
         /// Converts blurMat in place, then returns the mean index of rows in the upper half of the
@@ -243,10 +235,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                 }
             }
             // The brightest row lies above the threshold whenever the rows differ.
-            int avIndex = Convert.ToInt32((double)maxIndexes.Sum(item => item) / (double)maxIndexes.Count);
-            index = avIndex;
-
-            return index;
+            return Convert.ToInt32((double)maxIndexes.Sum(item => item) / (double)maxIndexes.Count);
         }
 
         private static void TransformMatByType(Mat blurMat, ExtremumFindFunction extremumFindFunction)
@@ -299,14 +288,14 @@ namespace Assets.Scenes.SignCheck.Scripts
                     {
                         // G is weighted by 1.25 before B is subtracted, then clamped to 0..255:
                         // G=200, B=100 gives 150.
-                        double rg = 1.25 * values[1] - values[2];
-                        return rg < 0 ? 0 : rg > 255 ? 255 : rg;
+                        double gMinusB = 1.25 * values[1] - values[2];
+                        return gMinusB < 0 ? 0 : gMinusB > 255 ? 255 : gMinusB;
                     }
                 case ExtremumFindFunction.RGB_GminusB_InverceValue:
                     {
-                        double rg = 1.25 * values[1] - values[2];
-                        rg = rg < 0 ? 0 : rg > 255 ? 255 : rg;
-                        return 255 - rg;
+                        double gMinusB = 1.25 * values[1] - values[2];
+                        gMinusB = gMinusB < 0 ? 0 : gMinusB > 255 ? 255 : gMinusB;
+                        return 255 - gMinusB;
                     }
                 case ExtremumFindFunction.HSV_S_Value:
                     {
@@ -324,7 +313,7 @@ namespace Assets.Scenes.SignCheck.Scripts
         /// Sums the Lab "a" component per row and returns the index of the largest sum, with no
         /// contrast check and no averaging.
         /// </summary>
-        private static int Get_LAB_L_Extremum(Mat blurMat)
+        private static int Get_LAB_A_Extremum(Mat blurMat)
         {
             double[] rowValues = new double[blurMat.rows()];
             double[] columnValues = new double[blurMat.cols()];

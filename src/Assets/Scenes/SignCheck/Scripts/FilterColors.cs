@@ -21,27 +21,27 @@ namespace Assets.Scenes.SignCheck.Scripts
             {
                 case Filter.None:
                     {
-                        Mat resultRgbMat = new Mat();
-                        Imgproc.cvtColor(rgbaMat, resultRgbMat, Imgproc.COLOR_RGB2GRAY);
+                        Mat grayMat = new Mat();
+                        Imgproc.cvtColor(rgbaMat, grayMat, Imgproc.COLOR_RGB2GRAY);
 
                         if (isDisposeInput)
                         {
                             rgbaMat.Dispose();
                         }
 
-                        return resultRgbMat;
+                        return grayMat;
                     }
                 case Filter.Gray:
                     {
-                        Mat resultRgbMat = new Mat();
-                        Imgproc.cvtColor(rgbaMat, resultRgbMat, Imgproc.COLOR_RGB2GRAY);
+                        Mat grayMat = new Mat();
+                        Imgproc.cvtColor(rgbaMat, grayMat, Imgproc.COLOR_RGB2GRAY);
 
                         if (isDisposeInput)
                         {
                             rgbaMat.Dispose();
                         }
 
-                        return resultRgbMat;
+                        return grayMat;
                     }
                 case Filter.RGB_R:
                     {

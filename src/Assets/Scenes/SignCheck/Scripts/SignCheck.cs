@@ -131,7 +131,7 @@ namespace Assets.Scenes.SignCheck.Scripts
         {
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
             Screen.autorotateToLandscapeLeft = true;
-            var fa = Screen.autorotateToPortrait = Screen.autorotateToLandscapeRight = Screen.autorotateToPortraitUpsideDown = false;
+            Screen.autorotateToPortrait = Screen.autorotateToLandscapeRight = Screen.autorotateToPortraitUpsideDown = false;
 
             Screen.orientation = ScreenOrientation.LandscapeLeft;
             BnkName = Assets.Scripts.DataTransferer.TransferObject.Nominal == "2000" ? "2000" : Assets.Scripts.DataTransferer.TransferObject.Nominal == "200" ? "200" : "200";
@@ -388,8 +388,8 @@ namespace Assets.Scenes.SignCheck.Scripts
             var cascadeSplit = cascadeText.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
             foreach (var cascadeW in cascadeSplit)
             {
-                var conv = Convert.ToDouble(cascadeW, CultureInfo.InvariantCulture);
-                hogSvmDetectors.Add((float) conv);
+                var weight = Convert.ToDouble(cascadeW, CultureInfo.InvariantCulture);
+                hogSvmDetectors.Add((float) weight);
             }
 
             var matOfSvmDectetor = new MatOfFloat();
@@ -428,7 +428,6 @@ namespace Assets.Scenes.SignCheck.Scripts
         {
             if (webCamTextureToMatHelper != null)
             {
-                Mat result = new Mat();
                 RgbaMatMutex.WaitOne();
                 if (RgbaMat == null || RgbaMat.IsDisposed)
                 {
@@ -436,7 +435,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                     return null;
                 }
 
-                result = RgbaMat.clone();
+                var result = RgbaMat.clone();
                 RgbaMatMutex.ReleaseMutex();
                 return result;
             }
@@ -455,12 +454,11 @@ namespace Assets.Scenes.SignCheck.Scripts
                 int currentHeight = VuforiaImage.Height;
                 global::Vuforia.Image.PIXEL_FORMAT currentPixelFormat = VuforiaImage.PixelFormat;
 
-                byte[] result = new byte[VuforiaImage.Pixels.Length];
-                VuforiaImage.Pixels.CopyTo(result, 0);
+                byte[] pixels = new byte[VuforiaImage.Pixels.Length];
+                VuforiaImage.Pixels.CopyTo(pixels, 0);
                 VuforiaImageMutex.ReleaseMutex();
 
-                Mat rgbaMat = VuforiaToMat.ConvertImageToMat(result, currentWidth, currentHeight, currentPixelFormat);
-                return rgbaMat;
+                return VuforiaToMat.ConvertImageToMat(pixels, currentWidth, currentHeight, currentPixelFormat);
             }
 
             return null;
@@ -558,7 +556,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                 CurrentBanknotePosition != null &&
                 CurrentBanknotePosition.ImageTargetPositionChecker != null &&
                 CurrentBanknotePosition.ImageTargetPositionChecker.enabled &&
-                CurrentBanknotePosition.ImageTargetPositionChecker.IsEnabledPosition == false)
+                !CurrentBanknotePosition.ImageTargetPositionChecker.IsEnabledPosition)
             {
                 BnkGreenAngleWarningRawImage.gameObject.SetActive(true);
             }
@@ -656,8 +654,7 @@ namespace Assets.Scenes.SignCheck.Scripts
             var rgbaMat = webCamTextureToMatHelper.GetMat();
             if (CurrentSignCheckResult.HasValue)
             {
-                var localRgbaMat = new Mat();
-                localRgbaMat = rgbaMat.clone();
+                var localRgbaMat = rgbaMat.clone();
                 PrintDebugInsideMatForCascade(localRgbaMat);
 
                 localRgbaMat = FilterColors(localRgbaMat);
@@ -693,8 +690,7 @@ namespace Assets.Scenes.SignCheck.Scripts
             RgbaMat = rgbaMat;
             RgbaMatMutex.ReleaseMutex();
 
-            var localRgbMat = new Mat();
-            localRgbMat = rgbaMat.clone();
+            var localRgbMat = rgbaMat.clone();
 
             string debugGeneralStr = string.Empty;
             foreach (var hogDetector in hogDetectors)
@@ -933,10 +929,10 @@ namespace Assets.Scenes.SignCheck.Scripts
                 case 1:
                 {
                     SetFilterText("gray");
-                    var m1 = new Mat();
-                    Imgproc.cvtColor(rgbaMat, m1, Imgproc.COLOR_RGBA2GRAY);
+                    var grayMat = new Mat();
+                    Imgproc.cvtColor(rgbaMat, grayMat, Imgproc.COLOR_RGBA2GRAY);
                     rgbaMat.Dispose();
-                    return m1;
+                    return grayMat;
                 }
                 case 2:
                 {
@@ -1236,14 +1232,13 @@ namespace Assets.Scenes.SignCheck.Scripts
                 return string.Empty;
             }
 
-            var list = new List<string>();
+            var weightTexts = new List<string>();
             foreach (var weight in detectorResult.Weights)
             {
-                list.Add(weight.ToString());
+                weightTexts.Add(weight.ToString());
             }
 
-            var stringWeights = string.Join(", ", list.ToArray());
-            return stringWeights;
+            return string.Join(", ", weightTexts.ToArray());
         }
 
         private void SetDebugText(string newText)
@@ -1446,15 +1441,15 @@ namespace Assets.Scenes.SignCheck.Scripts
             CheckResultImage.color = new Color(255, 255, 255, 0);
         }
 
-        private void ClearCascadeFindCount(SimpleCascade hogCascade)
+        private void ClearCascadeFindCount(SimpleCascade cascade)
         {
-            hogCascade.FindCountMutex.WaitOne();
-            hogCascade.FindCount = 0;
-            hogCascade.NotFindCount = 0;
-            hogCascade.LastFindTime = null;
-            hogCascade.FindCountMutex.ReleaseMutex();
+            cascade.FindCountMutex.WaitOne();
+            cascade.FindCount = 0;
+            cascade.NotFindCount = 0;
+            cascade.LastFindTime = null;
+            cascade.FindCountMutex.ReleaseMutex();
 
-            foreach (var insideCascade in hogCascade.InsideCascades)
+            foreach (var insideCascade in cascade.InsideCascades)
             {
                 ClearCascadeFindCount(insideCascade.Cascade);
             }

@@ -20,9 +20,7 @@ namespace Assets.Scenes.SignCheck.Scripts
                                      B = (lab1.B + lab2.B) / 2,
                                  };
 
-            var avRgbColor = GetRgbColorFromLab(avLabColor);
-
-            return avRgbColor;
+            return GetRgbColorFromLab(avLabColor);
         }
 
         /// <summary>
@@ -31,16 +29,16 @@ namespace Assets.Scenes.SignCheck.Scripts
         /// </summary>
         public static Lab GetLabColorFromRgb(RGB color)
         {
-            var newMat = new Mat(1, 1, CvType.CV_8UC3, new Scalar(color.R, color.G, color.B));
-            var newMat2 = new Mat();
+            var rgbMat = new Mat(1, 1, CvType.CV_8UC3, new Scalar(color.R, color.G, color.B));
+            var labMat = new Mat();
 
-            Imgproc.cvtColor(newMat, newMat2, Imgproc.COLOR_RGB2Lab);
+            Imgproc.cvtColor(rgbMat, labMat, Imgproc.COLOR_RGB2Lab);
 
-            var c = newMat2.get(0, 0);
+            var c = labMat.get(0, 0);
             var result = new Lab { L = c[0], A = c[1], B = c[2] };
 
-            newMat.Dispose();
-            newMat2.Dispose();
+            rgbMat.Dispose();
+            labMat.Dispose();
 
             return result;
         }
@@ -51,16 +49,16 @@ namespace Assets.Scenes.SignCheck.Scripts
         /// </summary>
         public static RGB GetRgbColorFromLab(Lab color)
         {
-            var newMat = new Mat(1, 1, CvType.CV_8UC3, new Scalar(color.L, color.A, color.B));
-            var newMat2 = new Mat();
+            var labMat = new Mat(1, 1, CvType.CV_8UC3, new Scalar(color.L, color.A, color.B));
+            var rgbMat = new Mat();
 
-            Imgproc.cvtColor(newMat, newMat2, Imgproc.COLOR_Lab2RGB);
+            Imgproc.cvtColor(labMat, rgbMat, Imgproc.COLOR_Lab2RGB);
 
-            var c = newMat2.get(0, 0);
+            var c = rgbMat.get(0, 0);
             var result = new RGB { R = c[0], G = c[1], B = c[2] };
 
-            newMat2.Dispose();
-            newMat.Dispose();
+            rgbMat.Dispose();
+            labMat.Dispose();
 
             return result;
         }
