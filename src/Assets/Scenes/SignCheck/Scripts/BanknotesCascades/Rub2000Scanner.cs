@@ -8,10 +8,6 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
 {
     internal class Rub2000Scanner
     {
-        public Rub2000Scanner()
-        {
-        }
-		
 		public static int NormalSignWidth = 60;
         public static int NormalSignHeight = 44;
         public static double NormalScaleCf = 3;
@@ -157,8 +153,8 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
 			// falls through to the YUV channel.
 			Mat lineMat = yCrCbDif > lineLabDif && yCrCbDif > lineYuvDif ? lineYCrCbMat : (lineLabDif > yCrCbDif && lineLabDif > lineYuvDif ? lineLabMat : lineYuvMat);
 			
-			int lineColPosition = GetVertivalExtrPosition(lineMat, true);
-			if(lineColPosition < 0)
+			int lineRowPosition = GetVertivalExtrPosition(lineMat, true);
+			if(lineRowPosition < 0)
 			{
 				yCrCbMat.Dispose();
 				labMat.Dispose();
@@ -176,7 +172,7 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
 			}
 			
 			// Example: a centre row of 12 in a 48-row band gives 0.25.
-			double result = Convert.ToDouble(lineColPosition) / Convert.ToDouble(lineRect.height);
+			double result = Convert.ToDouble(lineRowPosition) / Convert.ToDouble(lineRect.height);
 			
 			yCrCbMat.Dispose();
 			labMat.Dispose();
@@ -275,8 +271,8 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
 			
 			Mat lineMat = yCrCbDif > lineLabDif && yCrCbDif > lineYuvDif ? lineYCrCbMat : (lineLabDif > yCrCbDif && lineLabDif > lineYuvDif ? lineLabMat : lineYuvMat);
 			
-			int lineColPosition = GetVertivalExtrPosition(lineMat, true);
-			if(lineColPosition < 0)
+			int lineRowPosition = GetVertivalExtrPosition(lineMat, true);
+			if(lineRowPosition < 0)
 			{
 				yCrCbMat.Dispose();
 				labMat.Dispose();
@@ -293,7 +289,7 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
 				return -1;
 			}
 			
-			double result = Convert.ToDouble(lineColPosition) / Convert.ToDouble(lineRect.height);
+			double result = Convert.ToDouble(lineRowPosition) / Convert.ToDouble(lineRect.height);
 			
 			yCrCbMat.Dispose();
 			labMat.Dispose();

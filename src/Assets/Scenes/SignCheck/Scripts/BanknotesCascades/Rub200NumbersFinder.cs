@@ -33,21 +33,18 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
             // off the outline itself. With topRow 30 and botomRow 230, offsetAdd is 20.
             int offsetAdd = Convert.ToInt32((botomRow - topRow) * 0.1);
 
-            // The variable names run against the geometry here: topLeftRihtPos is sampled near the
-            // bottom row and botomLeftRihtPos near the top row. GetNormalNumberRects takes them
-            // with the roles swapped back.
-            LeftRihtPos topLeftRihtPos = GetLeftRihtPosForRow(newMat, botomRow - offsetAdd, 0, newMat.cols());
-            int st2 = GetNormalScaleValue(31);
-            LeftRihtPos botomLeftRihtPos = GetLeftRihtPosForRow(newMat, topRow + offsetAdd, st2, newMat.cols());
+            LeftRihtPos botomLeftRihtPos = GetLeftRihtPosForRow(newMat, botomRow - offsetAdd, 0, newMat.cols());
+            int startCol = GetNormalScaleValue(31);
+            LeftRihtPos topLeftRihtPos = GetLeftRihtPosForRow(newMat, topRow + offsetAdd, startCol, newMat.cols());
             // This is the width near the top divided by the width near the bottom. Normal position
             // accepts 0.8 to 1.0, so the top may not be wider than the bottom. A zero width at the
             // bottom row gives infinity, or NaN with both zero, and the range check rejects both.
-            var topBottomRatio = Convert.ToDouble(botomLeftRihtPos.Width) / Convert.ToDouble(topLeftRihtPos.Width);
+            var topBottomRatio = Convert.ToDouble(topLeftRihtPos.Width) / Convert.ToDouble(botomLeftRihtPos.Width);
             // The resized height is divided by the measured vertical span. The 1.5 to 2.2 band
             // rejects spans that are too short or too long for this note.
             var heightWidthRatio = 
                 Convert.ToDouble(newMat.height()) 
-                / Convert.ToDouble(topLeftRihtPos.Row - botomLeftRihtPos.Row);
+                / Convert.ToDouble(botomLeftRihtPos.Row - topLeftRihtPos.Row);
             if (double.IsNaN(topBottomRatio) || topBottomRatio < 0.8 || (
                 heightWidthRatio > 2.2 || topBottomRatio > 1 || heightWidthRatio < 1.5))
             {
@@ -56,12 +53,12 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
             }
             // Arguments are passed as (upper, lower) so that height = lower.Row - upper.Row comes
             // out positive inside the rect builders.
-            var normalNumberRects = GetNormalNumberRects(botomLeftRihtPos, topLeftRihtPos);
+            var normalNumberRects = GetNormalNumberRects(topLeftRihtPos, botomLeftRihtPos);
             // The rects are computed in resized pixels and mapped back to inputMat's coordinate
             // space before being returned.
             var normalNumberRectsScaled = PositionsFinder.ScaleRects(normalNumberRects, inputMat, newMat);
 
-            var normalBgRects = GetNormalBgRects(botomLeftRihtPos, topLeftRihtPos);
+            var normalBgRects = GetNormalBgRects(topLeftRihtPos, botomLeftRihtPos);
             var normalBgRectsScaled = PositionsFinder.ScaleRects(normalBgRects, inputMat, newMat);
 
             newMat.Dispose();
@@ -89,8 +86,8 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
             LeftRihtPos topLeftRihtPos = GetLeftRihtPosForRow(newMat, topRow + offsetAdd, 0,
                 Convert.ToInt32(newMat.cols() * 0.8));
 
-            int st2 = GetReverceScaleValue(15);
-            LeftRihtPos botomLeftRihtPos = GetLeftRihtPosForRow(newMat, bottomRow - offsetAdd, st2, newMat.cols());
+            int startCol = GetReverceScaleValue(15);
+            LeftRihtPos botomLeftRihtPos = GetLeftRihtPosForRow(newMat, bottomRow - offsetAdd, startCol, newMat.cols());
             // In reverse position the lower width must be 1.0 to 1.3 times the upper width, the
             // inverse of the normal bound. The height ratio band is 1.4 to 2.0.
             var topBottomRatio = Convert.ToDouble(botomLeftRihtPos.Width) / Convert.ToDouble(topLeftRihtPos.Width);
@@ -105,18 +102,17 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
                 newMat.Dispose();
                 return null;
             }
-            // The arguments are already in (upper, lower) order here, unlike the normal path.
-            var normalNumberRects = GetReverceNumberRects(topLeftRihtPos, botomLeftRihtPos);
-            var normalNumberRectsScaled = PositionsFinder.ScaleRects(normalNumberRects, inputMat, newMat);
+            var reverceNumberRects = GetReverceNumberRects(topLeftRihtPos, botomLeftRihtPos);
+            var reverceNumberRectsScaled = PositionsFinder.ScaleRects(reverceNumberRects, inputMat, newMat);
 
-            var normalBgRects = GetReverceBgRects(topLeftRihtPos, botomLeftRihtPos);
-            var normalBgRectsScaled = PositionsFinder.ScaleRects(normalBgRects, inputMat, newMat);
+            var reverceBgRects = GetReverceBgRects(topLeftRihtPos, botomLeftRihtPos);
+            var reverceBgRectsScaled = PositionsFinder.ScaleRects(reverceBgRects, inputMat, newMat);
 
             newMat.Dispose();
             var ret = new Rub200NumbersFinderResult()
             {
-                NumberRects = normalNumberRectsScaled,
-                BgRects = normalBgRectsScaled
+                NumberRects = reverceNumberRectsScaled,
+                BgRects = reverceBgRectsScaled
             };
             return ret;
         }
@@ -585,8 +581,8 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
             // This compares the mean width of the first 10% of rows with that of the last 10%.
             // Below 1.8 there is no strong taper, and the last usable row is taken.
             double fistLast =
-                Convert.ToDouble(lines.Take(Convert.ToInt32((rowTo - rowFrom) * 0.1)).Average(item => item.Width)) /
-                Convert.ToDouble( lines.Reverse<LeftRihtPos>().Take(Convert.ToInt32((rowTo - rowFrom) * 0.1)).Average(item => item.Width));
+                lines.Take(Convert.ToInt32((rowTo - rowFrom) * 0.1)).Average(item => item.Width) /
+                lines.Reverse<LeftRihtPos>().Take(Convert.ToInt32((rowTo - rowFrom) * 0.1)).Average(item => item.Width);
             double foundWidthLimit = minMax * takePersent;
             int result = -1;
             if(fistLast < 1.8)
@@ -721,14 +717,14 @@ namespace Assets.Scenes.SignCheck.Scripts.BanknotesCascades
         private static LeftRihtPos GetLeftRihtPosForRowWithoutFilter(FOCV.Mat image, int row, int startCol, int endCol)
         {
             // A 2-row strip (row-1 and row) is read, so row must be at least 1.
-            var rowMax = new FOCV.Mat(image, new FOCV.Rect(startCol, row - 1, (endCol - startCol), 2));
+            var rowStrip = new FOCV.Mat(image, new FOCV.Rect(startCol, row - 1, (endCol - startCol), 2));
             // Left and Right come back relative to the strip and are shifted by startCol here.
-            var res2 = PositionsFinder.GetLeftRihtPosForInverceRow(rowMax);
-            res2.Row = row;
-            res2.Left += startCol;
-            res2.Right += startCol;
-            rowMax.Dispose();
-            return res2;
+            var leftRihtPos = PositionsFinder.GetLeftRihtPosForInverceRow(rowStrip);
+            leftRihtPos.Row = row;
+            leftRihtPos.Left += startCol;
+            leftRihtPos.Right += startCol;
+            rowStrip.Dispose();
+            return leftRihtPos;
         }
         
 

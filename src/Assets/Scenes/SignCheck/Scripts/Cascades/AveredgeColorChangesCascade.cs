@@ -201,9 +201,9 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             Mat output = new Mat();
             Imgproc.cvtColor(input, output, Imgproc.COLOR_RGB2HSV);
 
-            double[] rgb = output.get(0, 0);
+            double[] hsv = output.get(0, 0);
 
-            double rez = rgb[1];
+            double rez = hsv[1];
             input.Dispose();
             output.Dispose();
 
@@ -269,9 +269,9 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             Mat output = new Mat();
             Imgproc.cvtColor(input, output, Imgproc.COLOR_RGB2HSV);
 
-            double[] rgb = output.get(0, 0);            
+            double[] hsv = output.get(0, 0);            
 
-            double rez = rgb[0];
+            double rez = hsv[0];
             input.Dispose();
             output.Dispose();
 
@@ -284,10 +284,10 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             Mat output = new Mat();
             Imgproc.cvtColor(input, output, Imgproc.COLOR_RGB2Lab);
 
-            double[] rgb = output.get(0, 0);
+            double[] lab = output.get(0, 0);
 
             // Channel 2 of the 8-bit Lab output is b, offset by 128.
-            double rez = rgb[2];
+            double rez = lab[2];
             input.Dispose();
             output.Dispose();
 

@@ -244,7 +244,7 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             // Maps a rectangle given in the cascade's window coordinates onto the frame, scaled by
             // found width over window width. For example, with a 64-wide window and a 128-wide
             // hit, position (10,20,30,40) becomes an offset of (20,40) and a size of 60x80.
-            double scale = (double)findedRect.width / hogCascade.WinSize.width;
+            double scale = findedRect.width / hogCascade.WinSize.width;
             int newX1 = Convert.ToInt32(findedRect.x + insideCascadePosition.x * scale);
             int newY1 = Convert.ToInt32(findedRect.y + insideCascadePosition.y * scale);
             int newWidth = Convert.ToInt32(insideCascadePosition.width * scale);
@@ -304,16 +304,16 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
 
             // A view that shares pixels with the frame. The clone keeps unblurred, unscaled pixels
             // for FindedMat.
-            Mat locGrayMat = new Mat(locRgbaMat, fieldRect);
-            Mat originalMat = locGrayMat.clone();
+            Mat fieldMat = new Mat(locRgbaMat, fieldRect);
+            Mat originalMat = fieldMat.clone();
 
             //blur image into a copy: the view's pixels are the frame's, which later searches read
             if (hogCascade.BlurSize != null)
             {
                 Mat blurredMat = new Mat();
-                Imgproc.blur(locGrayMat, blurredMat, hogCascade.BlurSize);
-                locGrayMat.Dispose();
-                locGrayMat = blurredMat;
+                Imgproc.blur(fieldMat, blurredMat, hogCascade.BlurSize);
+                fieldMat.Dispose();
+                fieldMat = blurredMat;
             }
 
             //scale image from fieldRect (original image) to cascade scale size
@@ -321,11 +321,11 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             {
                 // Detections are made in scaled coordinates and are divided by Scale later to map
                 // back to the frame.
-                Imgproc.resize(locGrayMat, locGrayMat, new Size(0, 0), hogCascade.Scale, hogCascade.Scale, Imgproc.INTER_LINEAR);
+                Imgproc.resize(fieldMat, fieldMat, new Size(0, 0), hogCascade.Scale, hogCascade.Scale, Imgproc.INTER_LINEAR);
             }
 
             //make hog detections
-            Mat filteredMat = FilterColors.GetFilterMat(locGrayMat, hogCascade.FilterColors, true);
+            Mat filteredMat = FilterColors.GetFilterMat(fieldMat, hogCascade.FilterColors, true);
 
             MatOfRect foundLocations = new MatOfRect();
             MatOfDouble weights = new MatOfDouble();
@@ -407,9 +407,9 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                 // Maps the best hit back to frame coordinates, as the loop further below does.
                 int x1 = Convert.ToInt32(findedRect.x / hogCascade.Scale + fieldRect.x);
                 int y1 = Convert.ToInt32(findedRect.y / hogCascade.Scale + fieldRect.y);
-                int x2 = Convert.ToInt32(findedRect.width / hogCascade.Scale);
-                int y2 = Convert.ToInt32(findedRect.height / hogCascade.Scale);
-                Rect rect = new Rect(x1, y1, x2, y2);
+                int width = Convert.ToInt32(findedRect.width / hogCascade.Scale);
+                int height = Convert.ToInt32(findedRect.height / hogCascade.Scale);
+                Rect rect = new Rect(x1, y1, width, height);
 
                 Rect newrect = GetInsideFindRect(hogCascade, rect, hogCascade.PreferedSignBottomPartRect);
 
@@ -452,8 +452,8 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             originalMat.Dispose();
             filteredMat.Dispose();
 
-            if (!locGrayMat.IsDisposed) {
-                locGrayMat.Dispose();
+            if (!fieldMat.IsDisposed) {
+                fieldMat.Dispose();
             }
 
             //finded rectangles to static mat
@@ -465,9 +465,9 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             {
                 int x1 = Convert.ToInt32(foundRect.x / hogCascade.Scale + fieldRect.x);
                 int y1 = Convert.ToInt32(foundRect.y / hogCascade.Scale + fieldRect.y);
-                int x2 = Convert.ToInt32(foundRect.width / hogCascade.Scale);
-                int y2 = Convert.ToInt32(foundRect.height / hogCascade.Scale);
-                Rect rect = new Rect(x1, y1, x2, y2);
+                int width = Convert.ToInt32(foundRect.width / hogCascade.Scale);
+                int height = Convert.ToInt32(foundRect.height / hogCascade.Scale);
+                Rect rect = new Rect(x1, y1, width, height);
 
                 currentResultRects.Add(rect);
 
@@ -527,9 +527,9 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                         {
                             AveredgeColor normalCascadeColor = signCheck.AveredgeColorChangesCascade.NormalCascade.BgColor;
                             normalCascadeColor.AvColorMutex.WaitOne();
-                            RGB dd1 = normalCascadeColor.AvColor.Copy();
+                            RGB normalBgRgb = normalCascadeColor.AvColor.Copy();
                             normalCascadeColor.AvColorMutex.ReleaseMutex();
-                            rgbMod = LpyColors.GetRgCfs(dd1, averegeColorRgbOfRectFond);
+                            rgbMod = LpyColors.GetRgCfs(normalBgRgb, averegeColorRgbOfRectFond);
                         }
                         if (rgbMod != null)
                         {
@@ -564,17 +564,17 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                             index++;
                         }
 
-                        List<int> saturationsDif1 = new List<int>();
+                        List<int> saturationDiffs = new List<int>();
                         // Assumes at least three colours; fewer than three AveredgeColors throws
                         // here.
-                        saturationsDif1.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationDifrence(rgbList[0], rgbList[1])));
-                        saturationsDif1.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationDifrence(rgbList[0], rgbList[2])));
-                        saturationsDif1.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationDifrence(rgbList[1], rgbList[2])));
+                        saturationDiffs.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationDifrence(rgbList[0], rgbList[1])));
+                        saturationDiffs.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationDifrence(rgbList[0], rgbList[2])));
+                        saturationDiffs.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationDifrence(rgbList[1], rgbList[2])));
 
-                        List<int> saturationsDif2 = new List<int>();
-                        saturationsDif2.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationValue(rgbList[0])));
-                        saturationsDif2.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationValue(rgbList[1])));
-                        saturationsDif2.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationValue(rgbList[2])));
+                        List<int> saturations = new List<int>();
+                        saturations.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationValue(rgbList[0])));
+                        saturations.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationValue(rgbList[1])));
+                        saturations.Add(Convert.ToInt32(signCheck.AveredgeColorChangesCascade.GetSaturationValue(rgbList[2])));
                         
                         index = 0;
                         foreach (AveredgeColor averegeColor in hogCascade.AveredgeColors)
@@ -585,9 +585,9 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                             }
                             
                             averegeColor.AvColorMutex.WaitOne();
-                            RGB rgb1 = averegeColor.AvColor;
-                            if (rgb1 != null) {
-                                RGB averegeRgb = SignCheckUtils.GetAveredgeRgb(rgb1, rgb);
+                            RGB storedRgb = averegeColor.AvColor;
+                            if (storedRgb != null) {
+                                RGB averegeRgb = SignCheckUtils.GetAveredgeRgb(storedRgb, rgb);
                                 // Changes the RGB object in place so the new sample is blended
                                 // with the stored average, which smooths it across frames.
                                 rgb.R = averegeRgb.R;
@@ -604,7 +604,7 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                         // A sighting counts only when the serial-number colours differ enough from
                         // one another and at least one colour is saturated enough; otherwise only
                         // the miss count grows.
-                        if (saturationsDif1.Max() < (hogCascade.IsReverseCascade ? signCheck.AveredgeColorChangesCascade.ReverceNumbersDiference : signCheck.AveredgeColorChangesCascade.NormalNumbersDiference) || saturationsDif2.Max() < signCheck.AveredgeColorChangesCascade.PositiveColorSaturation)
+                        if (saturationDiffs.Max() < (hogCascade.IsReverseCascade ? signCheck.AveredgeColorChangesCascade.ReverceNumbersDiference : signCheck.AveredgeColorChangesCascade.NormalNumbersDiference) || saturations.Max() < signCheck.AveredgeColorChangesCascade.PositiveColorSaturation)
                         {
                             hogCascade.FindCountMutex.WaitOne();
                             hogCascade.NotFindCount++;
@@ -634,21 +634,21 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                     currentResultAreaRects.Add(findSecondRect);
 
                     Mat matExtremumResult = new Mat(locRgbaMat, findSecondRect);
-                    Mat matExtremumResult1 = new Mat();
-                    Imgproc.cvtColor(matExtremumResult, matExtremumResult1, Imgproc.COLOR_RGB2BGR);
+                    Mat matExtremumBgr = new Mat();
+                    Imgproc.cvtColor(matExtremumResult, matExtremumBgr, Imgproc.COLOR_RGB2BGR);
 
                     matExtremumResult.Dispose();
                     // -100 marks "no line found". Only a positive position counts as a sighting.
                     double pos = -100;
                     if (hogCascade.BanknotePosition == BanknotePositions.FrontBanknote)
                     {
-                        pos = Rub2000Scanner.GetLineInNormalPosition(matExtremumResult1);
+                        pos = Rub2000Scanner.GetLineInNormalPosition(matExtremumBgr);
                     }
                     else
                     {
-                        pos = Rub2000Scanner.GetLineInBottomPosition(matExtremumResult1);
+                        pos = Rub2000Scanner.GetLineInBottomPosition(matExtremumBgr);
                     }
-                    matExtremumResult1.Dispose();
+                    matExtremumBgr.Dispose();
 
 
                     if (pos > 0)

@@ -72,7 +72,7 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
         /// <summary>
         /// A cascade needs at least this many counted sightings before it reports found.
         /// </summary>
-        private const int maxFindCount = 3;
+        private const int minFindCount = 3;
 
         /// <summary>
         /// The inside mat mutex.
@@ -110,7 +110,7 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
             bool result = true;
             foreach (InsideCascade insideCascade in InsideCascades)
             {
-                if (insideCascade.Cascade.IsFind() == false)
+                if (!insideCascade.Cascade.IsFind())
                 {
                     result = false;
                 }
@@ -118,9 +118,9 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
 
 
             FindCountMutex.WaitOne();
-            int fc = FindCount;
+            int findCount = FindCount;
             FindCountMutex.ReleaseMutex();
-            return fc >= maxFindCount && result == true;
+            return findCount >= minFindCount && result;
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
         {
             // Returns the latest sighting time across this cascade and all nested ones, or null if
             // none has ever been found.
-            DateTime? maxTime = new DateTime?();
+            DateTime? maxTime = null;
             foreach (InsideCascade insideCascade in InsideCascades)
             {
                 DateTime? dt = insideCascade.Cascade.GetLastFindTime();
@@ -161,7 +161,7 @@ namespace Assets.Scenes.SignCheck.Scripts.Cascades
                 {
                     if (maxTime != null)
                     {
-                        if (!(dt.Value > maxTime.Value))
+                        if (dt.Value <= maxTime.Value)
                         {
                             continue;
                         }
